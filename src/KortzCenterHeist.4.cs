@@ -601,10 +601,10 @@ namespace KortzCenterHeist
 
                             }
                         }
-                        // Any of these raises the alarm: a living guard that is shooting, the
-                        // player firing, or the player holding a silenced weapon. The alarm does
-                        // not depend on sight or range. It is checked for every guard that exists.
-                        if ((mainp.IsAlive && mainp.IsShooting) || Function.Call<bool>(Hash.IS_PED_CURRENT_WEAPON_SILENCED, Game.Player.Character) || Game.Player.Character.IsShooting) alert();
+                        // Either of these raises the alarm: a living guard that is shooting, or the
+                        // player firing a weapon that is not silenced. The alarm does not depend on
+                        // sight or range. It is checked for every guard that exists.
+                        if ((mainp.IsAlive && mainp.IsShooting) || (Game.Player.Character.IsShooting && !Function.Call<bool>(Hash.IS_PED_CURRENT_WEAPON_SILENCED, Game.Player.Character))) alert();
                     }
                 }
                 // alerted can only be true here if alert() set it during the loop above. So this

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.IO;
+using System.Linq;
 
 namespace KortzCenterHeist
 {
@@ -269,7 +270,7 @@ namespace KortzCenterHeist
         private bool vunlocked;
         private Prop vdoorold;
         private bool camanims = false;
-        private int clip;
+        private int clip = -1;
         public KortzCenterHeist()
         {
             Tick += onTick;
@@ -280,17 +281,398 @@ namespace KortzCenterHeist
         }
 
         /// <summary>
+        /// The mission, run by the host every frame: the planning board, the way in, everything
+        /// inside the exhibition, the way out and the failure when the player dies.
+        /// </summary>
+        private void onTick(object sender, EventArgs e)
+        {
+            // Load: the board and its blip go only in OnShutdown.
+            if (!spawns)
+            {
+                li();
+                spawnproptolistrdr("prop_planning_b1", new Vector3(706.5f, -965.0f, 30.4f), new Vector3(0f, 0f, 90f), true, true, -1);
+                permprops.Add(temproprdr);
+                spawnblip(temproprdr.Position, "Kortz Center Heist", 521, BlipColor.Green, true, false, 1);
+                spawns = true;
+            }
+            if (missions > 0 && Game.Player.Character.IsDead)
+            {
+                UI.Notify("Heist failed.");
+                clearall();
+            }
+            // Start
+            if (missions == 0 && !tbool4 && near(permprops[0].Position, 2f))
+            {
+                Displayexit("Press ~INPUT_CONTEXT~ to plan the Kortz Center Heist.");
+                if (Game.IsControlJustPressed(2, GTA.Control.Context))
+                {
+                    Game.Player.Character.Task.PlayAnimation("anim@amb@board_room@whiteboard@", "read_01");
+                    Script.Wait(3000);
+                    Game.Player.Character.Task.ClearAll();
+                    clearall();
+                    saveOutfit(Game.Player.Character);
+                    eqbag(true);
+                    c(new Vector3(712.0f, -978.0f, 24.1f), 270f);
+                    spawnblip(new Vector3(-2230.0f, 265.0f, 174.6f), "Kortz Center", 1, BlipColor.Yellow, false, true, 2);
+                    mblip = objblip;
+                    PictureNotification("Lester", "The Kortz Center shows its art tonight. Take the van to the entrance, get in unseen and take what you can.", "CHAR_LESTER");
+                    missions = 1;
+                }
+            }
+            // Enter: the exhibition is spawned and the player put inside.
+            if (missions == 1 && near(mblip.Position, 2f))
+            {
+                Displayexit("Press ~INPUT_CONTEXT~ to enter the Kortz Center.");
+                if (Game.IsControlJustPressed(2, GTA.Control.Context))
+                {
+                    fade(false, 1000);
+                    Script.Wait(1000);
+                    lasy.Clear(); lootlist.Clear(); boollist.Clear(); pstage.Clear(); dv.Clear(); displaylist.Clear(); camonlist.Clear(); spottedlist.Clear(); dpl.Clear();
+                    lasy.AddRange(new float[] { 5896f, 5898f, 5900f, 5902f, 5904f, 5906f, 5908f });
+                    las1 = 0; las2 = 4; las3 = 1; las4 = 2; las5 = 4; las6 = 3; las7 = 0;
+                    spawnproptolistrdr("prop_ld_keypad_01", new Vector3(2625.0f, 5883.0f, -60.5f), new Vector3(0f, 0f, 270f), true, true, 2);
+                    pb1 = temproprdr;
+                    spawnproptolistrdr("prop_ld_keypad_01", new Vector3(2625.0f, 5887.0f, -60.5f), new Vector3(0f, 0f, 270f), true, true, 2);
+                    pb2 = temproprdr;
+                    spawnproptolistrdr("prop_ld_keypad_01", new Vector3(2639.0f, 5894.0f, -60.5f), new Vector3(0f, 0f, 90f), true, true, 2);
+                    pb3 = temproprdr;
+                    d(pb1); d(pb2); d(pb3);
+                    spawnpainting(new Vector3(2624.2f, 5885.0f, -60.5f), 90f);
+                    spawnpainting(new Vector3(2639.8f, 5884.0f, -60.5f), 270f);
+                    spawnpainting(new Vector3(2624.2f, 5905.0f, -60.5f), 90f);
+                    spawndisp(new Vector3(2631.0f, 5886.0f, -61.98f), 0f);
+                    spawndisp(new Vector3(2628.0f, 5900.0f, -61.98f), 0f);
+                    spawndisp(new Vector3(2634.0f, 5900.0f, -61.98f), 0f);
+                    spawncabinet(new Vector3(2639.5f, 5898.0f, -61.98f), 270f);
+                    spawncabinet(new Vector3(2639.5f, 5902.0f, -61.98f), 270f);
+                    spawncabinet(new Vector3(2624.5f, 5899.0f, -61.98f), 90f);
+                    seccam(new Vector3(2624.5f, 5879.5f, -58f), 135f);
+                    seccam(new Vector3(2639.5f, 5912.5f, -58f), 225f);
+                    seccam(new Vector3(2631.5f, 5911.5f, -58f), 0f);
+                    spawnproptolistrdr("prop_monitor_02", new Vector3(2629.0f, 5880.5f, -61f), new Vector3(0f, 0f, 180f), true, true, 2);
+                    cctvterm = temproprdr;
+                    forge(new Vector3(2625.0f, 5912.0f, -60.98f), 90f, false);
+                    forge(new Vector3(2639.0f, 5888.0f, -60.98f), 270f, false);
+                    forge(new Vector3(2632.0f, 5929.0f, -60.98f), 180f);
+                    for (int i = 0; i < 2; i++)
+                    {
+                        spawnpedtolist(i == 0 ? "a_m_y_business_01" : "a_f_y_business_01", i == 0 ? new Vector3(2637.0f, 5880.5f, -60.98f) : new Vector3(2626.0f, 5893.0f, -60.98f), i == 0 ? 270f : 90f, 1);
+                        f();
+                        tped.Task.PlayAnimation(ab, ac, 8f, -1, AnimationFlags.Loop);
+                        setrel(false);
+                        setNoHear();
+                        blockflee();
+                        setseeingrange(tped);
+                        randomwalk(5f);
+                    }
+                    spawnproptolistrdr("ch_prop_ch_vaultdoor01x", new Vector3(2631.5f, 5910.5f, -61.98f), new Vector3(0f, 0f, 0f), true, true, 2);
+                    vdoor = temproprdr;
+                    spawnproptolistrdr("ch_prop_fingerprint_scanner_01a", new Vector3(2634.0f, 5910.3f, -60.5f), new Vector3(0f, 0f, 0f), true, true, 2);
+                    finger = temproprdr;
+                    spawnproptolistrdr("ch_prop_ch_sec_cabinet_01a", new Vector3(2630.0f, 5915.0f, -60.5f), new Vector3(0f, 0f, 180f), true, true, 2);
+                    dep1 = temproprdr;
+                    spawnproptolistrdr("ch_prop_ch_sec_cabinet_01a", new Vector3(2633.0f, 5915.0f, -60.5f), new Vector3(0f, 0f, 180f), true, true, 2);
+                    dep2 = temproprdr;
+                    dpl.Add(dep1); dpl.Add(dep2);
+                    dep1.AddBlip(); dep2.AddBlip();
+                    spawnproptolistrdr("h4_prop_h4_table_isl_01a", new Vector3(2629.0f, 5918.0f, -61.98f), new Vector3(0f, 0f, 0f), true, true, 2);
+                    spawnattatchedprop("h4_prop_h4_cash_stack_01a", new Vector3(0f, 0f, 0.95f), new Vector3(0f, 0f, 0f), temproprdr);
+                    misprop = temproprdr;
+                    spawnproptolistrdr("h4_prop_h4_table_isl_01a", new Vector3(2634.0f, 5918.0f, -61.98f), new Vector3(0f, 0f, 0f), true, true, 2);
+                    spawnattatchedprop("h4_prop_h4_gold_stack_01a", new Vector3(0f, 0f, 0.95f), new Vector3(0f, 0f, 0f), temproprdr);
+                    misprop2 = temproprdr;
+                    misprop.AddBlip(); misprop2.AddBlip();
+                    spawnproptolistrdr("prop_cs_padlock", new Vector3(2626.0f, 5926.0f, -60.98f), new Vector3(0f, 0f, 0f), true, false, 2);
+                    l1 = temproprdr;
+                    spawnproptolistrdr("prop_cs_padlock", new Vector3(2629.0f, 5926.0f, -60.98f), new Vector3(0f, 0f, 0f), true, false, 2);
+                    l2 = temproprdr;
+                    spawnproptolistrdr("prop_cs_padlock", new Vector3(2632.0f, 5926.0f, -60.98f), new Vector3(0f, 0f, 0f), true, false, 2);
+                    l3 = temproprdr;
+                    spawnproptolistrdr("prop_cs_padlock", new Vector3(2635.0f, 5926.0f, -60.98f), new Vector3(0f, 0f, 0f), true, false, 2);
+                    l4 = temproprdr;
+                    spawnproptolistrdr("prop_cs_padlock", new Vector3(2624.5f, 5922.0f, -60.98f), new Vector3(0f, 0f, 90f), true, false, 2);
+                    l5 = temproprdr;
+                    spawnproptolistrdr("prop_cs_padlock", new Vector3(2639.5f, 5922.0f, -60.98f), new Vector3(0f, 0f, 270f), true, false, 2);
+                    l6 = temproprdr;
+                    spawncutscenepeds();
+                    Game.Player.Character.Position = new Vector3(2631.0f, 5881.0f, -60.98f);
+                    Game.Player.Character.Heading = 0f;
+                    setStealth();
+                    gate = 12;
+                    genloot = 0;
+                    vunlocked = false;
+                    dbai = -1;
+                    cashtablelooting1index2 = -1;
+                    cashmenu = new UIText("", new Point(1000, 683), 0.5f);
+                    Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, "commonmenu", false);
+                    msc("MP261_MUSIC_START");
+                    mblip.Remove();
+                    fade(true, 1000);
+                    missions = 4;
+                }
+            }
+            if (missions == 4)
+            {
+                TakeDrawSprite();
+                cashmenu.Caption = colorcash + "TAKE $" + totaltake;
+                cashmenu.Draw();
+                if (scopedo)
+                {
+                    foreach (Prop p in plist.Concat(displaylist).Concat(cabinetlist))
+                    {
+                        if (propexist(p)) DrawSpriteIn3D(p.Position, "commonmenu", "common_medal", 0.02f, 0.035f, Color.White);
+                    }
+                }
+                // Guards and staff
+                if (stealth) newStealthTick();
+                foreach (Ped p in mispeds)
+                {
+                    if (!alerted && propexist(p) && p.Model != "s_m_m_kortzsecurity_01" && p.IsAlive && PedVisionCone(p, Game.Player.Character))
+                    {
+                        spottedlist.Add(p);
+                        alert();
+                    }
+                }
+                // Cameras and the CCTV terminal
+                for (int i = 0; i < camlist.Count; i++)
+                {
+                    if (camonlist[i])
+                    {
+                        DrawTexturedBeam(camlist[i].Position, camseelist[i].Position, "commonmenu", "gradient_bgd", 0.01f, Color.FromArgb(100, 255, 0, 0));
+                        if (!alerted && near(camseelist[i].Position, 2f)) alert();
+                    }
+                }
+                if (camonlist.Contains(true) && near(cctvterm.Position, 1.4f))
+                {
+                    Displayexit("Press ~INPUT_CONTEXT~ to turn off the security cameras.");
+                    if (Game.IsControlJustPressed(2, GTA.Control.Context))
+                    {
+                        enteranim();
+                        for (int i = 0; i < camlist.Count; i++)
+                        {
+                            camonlist[i] = false;
+                            camlist[i].CurrentBlip.Remove();
+                        }
+                        checkpoint();
+                    }
+                }
+                // Lasers and keypads: boollist 0 is the tripwire rows, 1 the vertical grid, 2 the whole grid.
+                if (gate == 12)
+                {
+                    if (boollist[0])
+                    {
+                        drawbet(lasy[0], true, las1);
+                        drawbet(lasy[1], true, las2);
+                        drawbet(lasy[2], true, las3);
+                        drawbet(lasy[3], true, las4);
+                        drawbet(lasy[4], true, las5);
+                        drawbet(lasy[5], true, las6);
+                        drawbet(lasy[6], true, las7);
+                    }
+                    if (boollist[1]) drawupdownlas(vx2, vy2);
+                    if (!boollist.Contains(true)) gate = 13;
+                }
+                if (propexist(pb1)) h(pb1);
+                if (propexist(pb2)) h(pb2);
+                if (propexist(pb3)) h(pb3);
+                if (genloot == 5 && Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, gtimer) >= 1f)
+                {
+                    rootprop.CurrentBlip.Remove();
+                    for (int i = 0; i < boollist.Count; i++)
+                    {
+                        if (rootprop == pb3 || lootlist[i] == rootprop) boollist[i] = false;
+                    }
+                    checkpoint();
+                    genloot = 0;
+                }
+                // Art
+                int n = lootnear(plist, pv, "steal the painting");
+                if (n != -1)
+                {
+                    plist[n].Delete();
+                    pstage[n] = 1;
+                    totaltake += 150000;
+                }
+                n = lootnear(displaylist, dv, "smash the display");
+                if (n != -1)
+                {
+                    Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@kortz@ig10_meth_smash_glass@male@");
+                    Game.Player.Character.Task.PlayAnimation("anim@scripted@kortz@ig10_meth_smash_glass@male@", "smash_glass");
+                    Script.Wait(2000);
+                    displaylist[n].Delete();
+                    totaltake += 100000;
+                }
+                n = lootnear(cabinetlist, cv, "take the piece from the cabinet");
+                if (n != -1)
+                {
+                    cabinetlist[n].Delete();
+                    totaltake += 50000;
+                }
+                // Vault: the fingerprint hack opens the door to the deposit boxes and the tables.
+                if (!vunlocked && tii == -1 && near(finger.Position, 1.4f))
+                {
+                    Displayexit("Press ~INPUT_CONTEXT~ to hack the fingerprint scanner.");
+                    if (Game.IsControlJustPressed(2, GTA.Control.Context))
+                    {
+                        defaultshi();
+                        tii = 1;
+                    }
+                }
+                if (tii == 1)
+                {
+                    disableplayercontrol();
+                    Backroundcayohacking("fingerprint_hacking_minigame", "background");
+                    bigprint("fingerprint_hacking_minigame", "fingerprint_hacking_minigame_fingerprints_01");
+                    int row = (int)Math.Round((spriteYselect - 0.358f) / 0.07f) + 1;
+                    cayobar1("fingerprint_hacking_minigame", cayos1, row == 1 ? cayogreen : Color.White);
+                    cayobar2("fingerprint_hacking_minigame", cayos2, row == 2 ? cayogreen : Color.White);
+                    cayobar3("fingerprint_hacking_minigame", cayos3, row == 3 ? cayogreen : Color.White);
+                    cayobar4("fingerprint_hacking_minigame", cayos4, row == 4 ? cayogreen : Color.White);
+                    cayobar5("fingerprint_hacking_minigame", cayos5, row == 5 ? cayogreen : Color.White);
+                    cayobar6("fingerprint_hacking_minigame", cayos6, row == 6 ? cayogreen : Color.White);
+                    cayobar7("fingerprint_hacking_minigame", cayos7, row == 7 ? cayogreen : Color.White);
+                    cayobar8("fingerprint_hacking_minigame", cayos8, row == 8 ? cayogreen : Color.White);
+                    if (Game.IsControlJustPressed(2, GTA.Control.ScriptPadUp) && row > 1) spriteYselect -= 0.07f;
+                    if (Game.IsControlJustPressed(2, GTA.Control.ScriptPadDown) && row < 8) spriteYselect += 0.07f;
+                    // Right steps the selected row's index up through 0..7 and left steps it down.
+                    int step = Game.IsControlJustPressed(2, GTA.Control.ScriptPadRight) ? 1 : Game.IsControlJustPressed(2, GTA.Control.ScriptPadLeft) ? 7 : 0;
+                    if (step != 0)
+                    {
+                        switch (row)
+                        {
+                            case 1: hackone = (hackone + step) % 8; break;
+                            case 2: hacktwo = (hacktwo + step) % 8; break;
+                            case 3: hackthree = (hackthree + step) % 8; break;
+                            case 4: hackfour = (hackfour + step) % 8; break;
+                            case 5: hackfive = (hackfive + step) % 8; break;
+                            case 6: hacksix = (hacksix + step) % 8; break;
+                            case 7: hackseven = (hackseven + step) % 8; break;
+                            case 8: hackeight = (hackeight + step) % 8; break;
+                        }
+                        selectingthingstuff();
+                    }
+                    if (hackone == 0 && hacktwo == 1 && hackthree == 2 && hackfour == 3 && hackfive == 4 && hacksix == 5 && hackseven == 6 && hackeight == 7)
+                    {
+                        vunlocked = true;
+                        vdoor.Delete();
+                        checkpoint();
+                        tii = -1;
+                    }
+                }
+                foreach (Prop box in dpl)
+                {
+                    if (vunlocked && dbai == -1 && blipexist(box.CurrentBlip) && near(box.Position, 1.4f))
+                    {
+                        Displayexit("Press ~INPUT_CONTEXT~ to drill the deposit box.");
+                        if (Game.IsControlJustPressed(2, GTA.Control.Context)) createdepositscene(box, box.CurrentBlip, "pattern_03", dpl.IndexOf(box) + 1);
+                    }
+                }
+                string drilldict = "anim_heist@hs3f@ig10_lockbox_drill@" + drillpatern + "@lockbox_0" + dindexphasenum + "@male@";
+                switch (dbai)
+                {
+                    case 10:
+                        drillingintthings = playscene(depobocprop2, drilldict, "enter");
+                        dphase = 0f;
+                        dbai = 11;
+                        break;
+                    case 11:
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, drillingintthings) >= 1f)
+                        {
+                            Displayexit("Hold ~INPUT_ATTACK~ to drill.");
+                            if (Game.IsControlPressed(2, GTA.Control.Attack)) dphase += 0.01f;
+                            if (dphase >= 1f)
+                            {
+                                playscene(depobocprop2, drilldict, "exit");
+                                totaltake += 25000;
+                                depobocprop2.CurrentBlip.Remove();
+                                checkpoint();
+                                dbai = -1;
+                            }
+                        }
+                        break;
+                }
+                foreach (Prop pile in new[] { misprop, misprop2 })
+                {
+                    if (vunlocked && cashtablelooting1index2 == -1 && propexist(pile) && near(pile.Position, 1.4f))
+                    {
+                        Displayexit("Press ~INPUT_CONTEXT~ to grab the " + (pile == misprop ? "cash." : "gold."));
+                        if (Game.IsControlJustPressed(2, GTA.Control.Context)) createtablelootingscene(pile, pile.CurrentBlip, pile == misprop ? "Cash" : "Gold");
+                    }
+                }
+                // Table grab: enter, then grabs until four are done or Cancel is pressed, then exit.
+                switch (cashtablelooting1index2)
+                {
+                    case 30:
+                        playerentercasht1 = playscene(cashprop2, cashorgoldanimtable21, "enter");
+                        playergrabcasht1 = playerentercasht1;
+                        cashanimt1int = 0;
+                        cashtablelooting1index2 = 31;
+                        break;
+                    case 31:
+                        Displayexit("Press ~INPUT_FRONTEND_CANCEL~ to stop grabbing.");
+                        if (Game.IsControlJustPressed(2, GTA.Control.FrontendCancel)) backingass2 = true;
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, playergrabcasht1) >= 1f)
+                        {
+                            if (backingass2 || cashanimt1int == 4)
+                            {
+                                playerexitcasht1 = playscene(cashprop2, cashorgoldanimtable21, "exit");
+                                cashtablelooting1index2 = 32;
+                            }
+                            else
+                            {
+                                playergrabcasht1 = playscene(cashprop2, cashorgoldanimtable21, cashorgoldanimtable22);
+                                cashanimt1int++;
+                                totaltake += textlooting == "Gold" ? 30000 : 15000;
+                            }
+                        }
+                        break;
+                    case 32:
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, playerexitcasht1) >= 1f)
+                        {
+                            cashprop2.Delete();
+                            if (blipexist(cashtable1blip2)) cashtable1blip2.Remove();
+                            lootcam = false;
+                            cashtablelooting1index2 = -1;
+                        }
+                        break;
+                }
+                // Exit
+                foreach (Prop l in new[] { l1, l2, l3, l4, l5, l6 })
+                {
+                    if (propexist(l)) j(l);
+                }
+                if (tbool4)
+                {
+                    missions = 55;
+                    Game.Player.Money += totaltake;
+                    UI.Notify("~g~Kortz Center Heist passed.~s~ Take: $" + totaltake);
+                    setOutfit(Game.Player.Character);
+                    eqbag(false);
+                    clearall();
+                }
+            }
+            // After the exit cutscene the screen that j faded out comes back, the player's
+            // invincibility is restored and the cutscene peds go.
+            if (tbool4 && missions == 0 && !Function.Call<bool>(Hash.IS_CUTSCENE_PLAYING))
+            {
+                fade(true, 500);
+                Game.Player.Character.IsInvincible = D5 == 1;
+                tbool4 = false;
+                clearall();
+            }
+        }
+
+        /// <summary>
         /// Reads one value from the ini file at Path, using the assembly name as the section when
-        /// none is given. A missing key comes back as an empty string, because the native call is
-        /// always given "" as its default; the defaul argument is returned only if the call throws.
-        /// Values longer than 254 characters are cut to fit the 255-character buffer.
+        /// none is given. A missing key comes back as defaul, which is also returned if the call
+        /// throws. Values longer than 254 characters are cut to fit the 255-character buffer.
         /// </summary>
         string Read(string Key, string Section = null, string defaul = "")
         {
             try
             {
                 var RetVal = new StringBuilder(255);
-                GetPrivateProfileString(Section ?? EXE, Key, "", RetVal, 255, Path);
+                GetPrivateProfileString(Section ?? EXE, Key, defaul, RetVal, 255, Path);
                 return RetVal.ToString();
             }
             catch (System.Exception)
@@ -772,6 +1154,23 @@ namespace KortzCenterHeist
             temproprdr.Delete();
         }
         
+        /// <summary>
+        /// The index of the first item still in place whose standing spot the player is within
+        /// 1 m of, once Context is pressed there; -1 otherwise. The prompt shows at that spot.
+        /// </summary>
+        int lootnear(List<Prop> items, List<Vector3> spots, string text)
+        {
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (propexist(items[i]) && near(spots[i], 1f))
+                {
+                    Displayexit("Press ~INPUT_CONTEXT~ to " + text + ".");
+                    if (Game.IsControlJustPressed(2, GTA.Control.Context)) return i;
+                }
+            }
+            return -1;
+        }
+
         /// <summary>
         /// Raises the alarm when gate is 12 and genloot is not 5. The alerted flag makes sure alert
         /// is called only once, not again on later calls.

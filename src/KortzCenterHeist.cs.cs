@@ -206,6 +206,16 @@ namespace KortzCenterHeist
                 cashtablelooting1index2 = 30;
         }
         /// <summary>
+        /// Starts a synchronized scene at prop a in which the player plays anim from dict, and
+        /// returns the scene.
+        /// </summary>
+        private int playscene(Prop a, string dict, string anim)
+        {
+            int scene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, a.Position.X, a.Position.Y, a.Position.Z, 0f, 0f, a.Rotation.Z, 2);
+            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, scene, dict, anim, 3f, -1f, 3341, 16, 1148846080, 0);
+            return scene;
+        }
+        /// <summary>
         /// Advances D11 through 0..5 and wraps back to 0 after 5. On value 4 the prompt string is
         /// left as it was. D11 is also written by saveOutfit, so calling either one changes the
         /// other's value.
@@ -252,6 +262,15 @@ namespace KortzCenterHeist
         private bool blipexist(Blip a)
         {
             return Function.Call<bool>(Hash.DOES_BLIP_EXIST, a);
+        }
+
+        /// <summary>
+        /// Whether the player stands within r of a, measured across the floor only.
+        /// </summary>
+        private bool near(Vector3 a, float r)
+        {
+            Vector3 p = Game.Player.Character.Position;
+            return p.DistanceTo(new Vector3(a.X, a.Y, p.Z)) < r;
         }
         /// <summary>
         /// a = true fades in and false fades out, over b milliseconds.
@@ -433,7 +452,7 @@ namespace KortzCenterHeist
         /// </summary>
         private void f()
         {
-            int randomInt = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 3);
+            int randomInt = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 4);
             switch (randomInt)
             {
                 case 0:
@@ -532,7 +551,7 @@ namespace KortzCenterHeist
         }
         /// <summary>
         /// Reapplies the drawable (D) and texture (T) pairs stored by saveOutfit. Component slots
-        /// 0..11 map to D0..D11, and D12..D14 are applied as props.
+        /// 0..11 map to D0..D11, and D12..D14 go back on prop anchors 0..2, where saveOutfit read them.
         /// </summary>
         private void setOutfit(Ped ped)
         {
@@ -549,8 +568,8 @@ namespace KortzCenterHeist
             Function.Call(Hash.SET_PED_COMPONENT_VARIATION, ped, 10, D10, T10, 1);
             Function.Call(Hash.SET_PED_COMPONENT_VARIATION, ped, 11, D11, T11, 1);
             Function.Call(Hash.SET_PED_PROP_INDEX, ped, 0, D12, T12, 1);
-            Function.Call(Hash.SET_PED_PROP_INDEX, ped, 2, D13, T13, 1);
-            Function.Call(Hash.SET_PED_PROP_INDEX, ped, 3, D14, T14, 1);
+            Function.Call(Hash.SET_PED_PROP_INDEX, ped, 1, D13, T13, 1);
+            Function.Call(Hash.SET_PED_PROP_INDEX, ped, 2, D14, T14, 1);
         }
         /// <summary>
         /// Captures drawable and texture for component slots 0..11 and props into D12..D14 /
