@@ -65,7 +65,18 @@ static class Program
         if (ScriptHost.FadedOut != faded) Console.WriteLine((faded = ScriptHost.FadedOut) ? "  screen faded out" : "  screen faded in");
         if (ScriptHost.CutscenePlaying != cutscene) Console.WriteLine((cutscene = ScriptHost.CutscenePlaying) ? "  cutscene playing" : "  cutscene over");
         if (ScriptHost.Lines.Count + ScriptHost.Sprites.Count > 0)
-            Console.WriteLine("  drawn: {0} lines, {1} sprites", ScriptHost.Lines.Count, ScriptHost.Sprites.Count);
+        {
+            // The sprites in the order drawn, a run of the same one counted once.
+            string sprites = "";
+            for (int i = 0, run = 1; i < ScriptHost.Sprites.Count; i++, run++)
+            {
+                string name = ScriptHost.Sprites[i].Dict + "/" + ScriptHost.Sprites[i].Name;
+                if (i + 1 < ScriptHost.Sprites.Count && ScriptHost.Sprites[i + 1].Name == ScriptHost.Sprites[i].Name) continue;
+                sprites += " | " + name + (run > 1 ? " x" + run : "");
+                run = 0;
+            }
+            Console.WriteLine("  drawn: {0} lines, {1} sprites{2}", ScriptHost.Lines.Count, ScriptHost.Sprites.Count, sprites);
+        }
         foreach (string text in ScriptHost.Texts) Console.WriteLine("  text: " + text);
     }
 

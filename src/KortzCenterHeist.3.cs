@@ -281,6 +281,15 @@ namespace KortzCenterHeist
             temproprdr.HasCollision = true;
 
         }
+        /// <summary>
+        /// Spawns a frozen prop with heading b into misprops, so that clearall removes it, and
+        /// returns it.
+        /// </summary>
+        private Prop spawnmisprop(string model, Vector3 pos, float b, bool collision = true)
+        {
+            spawnproptolistrdr(model, pos, new Vector3(0f, 0f, b), true, collision, 2);
+            return temproprdr;
+        }
         private static void checkpoint()
         {
             Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "HUD_MINI_GAME_SOUNDSET", 1);
