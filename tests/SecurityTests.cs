@@ -110,6 +110,26 @@ namespace KortzCenterHeist.Tests
         }
 
         [Fact]
+        public void RandomPicksReachTheFourthStaffIdleAndAFirstCrouchClipBeyondOne()
+        {
+            var idles = new System.Collections.Generic.HashSet<string>();
+            var clips = new System.Collections.Generic.HashSet<string>();
+            for (int seed = 1; seed <= 8; seed++)
+            {
+                ScriptHost.Reset(seed);
+                ScriptHost.Start<KortzCenterHeist>();
+                Enter();
+                idles.UnionWith(Models("a_m_y_business_01").Concat(Models("a_f_y_business_01")).Select(p => ((Ped)p).Animation));
+                ScriptHost.Hold(Control.Enter);
+                ScriptHost.Tick();
+                ScriptHost.Release(Control.Enter);
+                clips.Add(Player.Animation);
+            }
+            Assert.Contains("missmic_4premierjimwaitbef_prem wait_base", idles);
+            Assert.Contains(clips, c => !c.EndsWith("crouch_01_intro"));
+        }
+
+        [Fact]
         public void HoldingEnterCrouchesThroughIntroLoopAndOutro()
         {
             Enter();
