@@ -504,18 +504,19 @@ namespace KortzCenterHeist
                 }
                 if (tii == 1)
                 {
+                    const string hackdict = "fingerprint_hacking_minigame";
                     disableplayercontrol();
-                    Backroundcayohacking("fingerprint_hacking_minigame", "background");
-                    bigprint("fingerprint_hacking_minigame", "fingerprint_hacking_minigame_fingerprints_01");
+                    Backroundcayohacking(hackdict, "background");
+                    bigprint(hackdict, "fingerprint_hacking_minigame_fingerprints_01");
                     int row = (int)Math.Round((spriteYselect - 0.358f) / 0.07f) + 1;
-                    cayobar1("fingerprint_hacking_minigame", cayos1, row == 1 ? cayogreen : Color.White);
-                    cayobar2("fingerprint_hacking_minigame", cayos2, row == 2 ? cayogreen : Color.White);
-                    cayobar3("fingerprint_hacking_minigame", cayos3, row == 3 ? cayogreen : Color.White);
-                    cayobar4("fingerprint_hacking_minigame", cayos4, row == 4 ? cayogreen : Color.White);
-                    cayobar5("fingerprint_hacking_minigame", cayos5, row == 5 ? cayogreen : Color.White);
-                    cayobar6("fingerprint_hacking_minigame", cayos6, row == 6 ? cayogreen : Color.White);
-                    cayobar7("fingerprint_hacking_minigame", cayos7, row == 7 ? cayogreen : Color.White);
-                    cayobar8("fingerprint_hacking_minigame", cayos8, row == 8 ? cayogreen : Color.White);
+                    cayobar1(hackdict, cayos1, row == 1 ? cayogreen : Color.White);
+                    cayobar2(hackdict, cayos2, row == 2 ? cayogreen : Color.White);
+                    cayobar3(hackdict, cayos3, row == 3 ? cayogreen : Color.White);
+                    cayobar4(hackdict, cayos4, row == 4 ? cayogreen : Color.White);
+                    cayobar5(hackdict, cayos5, row == 5 ? cayogreen : Color.White);
+                    cayobar6(hackdict, cayos6, row == 6 ? cayogreen : Color.White);
+                    cayobar7(hackdict, cayos7, row == 7 ? cayogreen : Color.White);
+                    cayobar8(hackdict, cayos8, row == 8 ? cayogreen : Color.White);
                     if (Game.IsControlJustPressed(2, GTA.Control.ScriptPadUp) && row > 1) spriteYselect -= 0.07f;
                     if (Game.IsControlJustPressed(2, GTA.Control.ScriptPadDown) && row < 8) spriteYselect += 0.07f;
                     // Right steps the selected row's index up through 0..7 and left steps it down.
