@@ -5,17 +5,18 @@ using System;
 using System.Linq;
 using GTA;
 using GTA.Math;
+using GTA.Native;
 
 static class Program
 {
-    static int notified;
+    static int notified, called;
     static bool faded, cutscene;
 
     static void Main()
     {
         Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
         ScriptHost.Start<KortzCenterHeist.KortzCenterHeist>();
-        Console.WriteLine("Commands: at X Y Z [heading] | press C | hold C | release C | tick [N] | look | die | quit");
+        Console.WriteLine("Commands: at X Y Z [heading] | press C | hold C | release C | tick [N] | look | arm [silenced] | die | quit");
         Console.WriteLine("C is a control such as Context, Enter, Attack, Jump, ScriptPadUp, FrontendCancel.");
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -36,6 +37,11 @@ static class Program
                     case "release": ScriptHost.Release(Parse(w[1])); Frames(1); break;
                     case "tick": Frames(w.Length > 1 ? int.Parse(w[1]) : 1); break;
                     case "die": ScriptHost.Kill(); Frames(1); break;
+                    case "arm":
+                        Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 100, true, true);
+                        Game.Player.Character.Silenced = w.Length > 1 && w[1] == "silenced";
+                        Frames(1);
+                        break;
                     case "look": Look(); break;
                     case "quit":
                         ScriptHost.Abort();
@@ -62,6 +68,8 @@ static class Program
             Game.Player.Money, player.Animation == null ? "" : " | playing " + player.Animation);
         foreach (string text in ScriptHost.HelpTexts.Distinct()) Console.WriteLine("  help: " + text);
         for (; notified < ScriptHost.Notifications.Count; notified++) Console.WriteLine("  notification: " + ScriptHost.Notifications[notified]);
+        for (; called < ScriptHost.Calls.Count; called++)
+            if (ScriptHost.Calls[called].Hash == Hash.TRIGGER_MUSIC_EVENT) Console.WriteLine("  music: " + ScriptHost.Calls[called].Arguments[0]);
         if (ScriptHost.FadedOut != faded) Console.WriteLine((faded = ScriptHost.FadedOut) ? "  screen faded out" : "  screen faded in");
         if (ScriptHost.CutscenePlaying != cutscene) Console.WriteLine((cutscene = ScriptHost.CutscenePlaying) ? "  cutscene playing" : "  cutscene over");
         if (ScriptHost.Lines.Count + ScriptHost.Sprites.Count > 0)

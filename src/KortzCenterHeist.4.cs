@@ -603,8 +603,9 @@ namespace KortzCenterHeist
                         }
                         // Either of these raises the alarm: a living guard that is shooting, or the
                         // player firing a weapon that is not silenced. The alarm does not depend on
-                        // sight or range. It is checked for every guard that exists.
-                        if ((mainp.IsAlive && mainp.IsShooting) || (Game.Player.Character.IsShooting && !Function.Call<bool>(Hash.IS_PED_CURRENT_WEAPON_SILENCED, Game.Player.Character))) alert();
+                        // sight or range. It is checked for each guard that exists until it is raised,
+                        // so it is raised once.
+                        if (!alerted && ((mainp.IsAlive && mainp.IsShooting) || (Game.Player.Character.IsShooting && !Function.Call<bool>(Hash.IS_PED_CURRENT_WEAPON_SILENCED, Game.Player.Character)))) alert();
                     }
                 }
                 // alerted can only be true here if alert() set it during the loop above. So this

@@ -167,8 +167,9 @@ namespace KortzCenterHeist
         private void li()
         {
             Function.Call(Hash.REQUEST_IPL, "m26_1_int_art_worshop");
-            // Only the exact string "1" turns scopedo on; a missing value falls back to "0".
+            // Only the exact string "1" turns scopedo or music on; a missing value falls back to "0".
             scopedo = Read("Scope Out", "Settings", "0") == "1";
+            music = Read("Music", "Settings", "0") == "1";
             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@amb@board_room@whiteboard@");
         }
 

@@ -14,15 +14,21 @@ namespace KortzCenterHeist.Tests
     public abstract class HeistTest : IDisposable
     {
         protected const string Alert = "The Kortz Center security have been alerted.";
-        protected readonly KortzCenterHeist Script;
+        protected KortzCenterHeist Script { get; private set; }
         readonly string folder, before = Environment.CurrentDirectory;
 
-        protected HeistTest(string scopeOut = "0")
+        protected HeistTest(string scopeOut = "0", string music = "0")
         {
             folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "scripts"));
-            File.WriteAllText(Path.Combine(folder, "scripts", "KortzCenterHeist.ini"), "[Settings]\r\nScope Out=" + scopeOut + "\r\n");
             Environment.CurrentDirectory = folder;
+            Load(scopeOut, music);
+        }
+
+        // Writes the ini, then loads the script into a new world.
+        protected void Load(string scopeOut, string music)
+        {
+            File.WriteAllText(Path.Combine(folder, "scripts", "KortzCenterHeist.ini"), "[Settings]\r\nScope Out=" + scopeOut + "\r\nMusic=" + music + "\r\n");
             ScriptHost.Reset();
             Script = ScriptHost.Start<KortzCenterHeist>();
             ScriptHost.Tick();

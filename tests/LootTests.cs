@@ -1,5 +1,6 @@
 using System.Linq;
 using GTA;
+using GTA.Native;
 using Xunit;
 
 namespace KortzCenterHeist.Tests
@@ -98,9 +99,9 @@ namespace KortzCenterHeist.Tests
         }
     }
 
-    public class ScopeOutTests : HeistTest
+    public class SettingsTests : HeistTest
     {
-        public ScopeOutTests() : base("1") { }
+        public SettingsTests() : base("1", "1") { }
 
         static int Markers { get { return ScriptHost.Sprites.Count(s => s.Name == "common_medal"); } }
 
@@ -114,6 +115,26 @@ namespace KortzCenterHeist.Tests
             Press(Control.Context);
             At(2632f, 5860f);
             Assert.Equal(8, Markers);
+        }
+
+        static string[] MusicEvents
+        {
+            get { return ScriptHost.Calls.Where(c => c.Hash == Hash.TRIGGER_MUSIC_EVENT).Select(c => (string)c.Arguments[0]).ToArray(); }
+        }
+
+        [Fact]
+        public void TheMusicOptionStartsTheMusicOnEnteringAndStopsItAtTheEnd()
+        {
+            Enter();
+            Assert.Equal("MP261_MUSIC_START", MusicEvents.Last());
+            ScriptHost.Kill();
+            ScriptHost.Tick();
+            Assert.Equal("MP261_STOP_MUSIC_STOP", MusicEvents.Last());
+            Load("1", "0");
+            Enter();
+            ScriptHost.Kill();
+            ScriptHost.Tick();
+            Assert.Empty(MusicEvents);
         }
     }
 }

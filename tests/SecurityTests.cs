@@ -39,7 +39,7 @@ namespace KortzCenterHeist.Tests
             Assert.Equal(0, Alerts);
             Player.Silenced = false;
             ScriptHost.Tick();
-            Assert.NotEqual(0, Alerts);
+            Assert.Equal(1, Alerts);
         }
 
         [Fact]
