@@ -552,7 +552,8 @@ namespace KortzCenterHeist
         }
         /// <summary>
         /// Reapplies the drawable (D) and texture (T) pairs stored by saveOutfit. Component slots
-        /// 0..11 map to D0..D11, and D12..D14 go back on prop anchors 0..2, where saveOutfit read them.
+        /// 0..11 map to D0..D11, and D12..D14 go back on prop anchors 0..2, where saveOutfit read
+        /// them.
         /// </summary>
         private void setOutfit(Ped ped)
         {

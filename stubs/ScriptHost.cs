@@ -58,7 +58,7 @@ namespace GTA
         public static List<string> Texts { get; private set; }
 
         internal static HashSet<Control> JustPressed, Held;
-        internal static HashSet<string> TextureDicts, AnimDicts;
+        internal static HashSet<string> TextureDicts;
         internal static HashSet<int> Models;
         internal static List<int> Scenes;
         internal static Random Random;
@@ -85,7 +85,6 @@ namespace GTA
             JustPressed = new HashSet<Control>();
             Held = new HashSet<Control>();
             TextureDicts = new HashSet<string>();
-            AnimDicts = new HashSet<string>();
             Models = new HashSet<int>();
             Scenes = new List<int>();
             Random = new Random(seed);

@@ -32,10 +32,10 @@ namespace KortzCenterHeist.Tests
             Assert.Equal("0", call("Read", new object[] { "Scope Out", "Settings", "" }));
             Assert.Equal("fallback", call("Read", new object[] { "Missing", "Settings", "fallback" }));
             Assert.False((bool)call("KeyExists", new object[] { "Missing", "Settings" }));
-            call("Write", new object[] { "Music", "1", "Settings" });
-            Assert.True((bool)call("KeyExists", new object[] { "Music", "Settings" }));
-            call("DeleteKey", new object[] { "Music", "Settings" });
-            Assert.False((bool)call("KeyExists", new object[] { "Music", "Settings" }));
+            call("Write", new object[] { "Written", "1", "Settings" });
+            Assert.True((bool)call("KeyExists", new object[] { "Written", "Settings" }));
+            call("DeleteKey", new object[] { "Written", "Settings" });
+            Assert.False((bool)call("KeyExists", new object[] { "Written", "Settings" }));
             Assert.True((bool)call("KeyExists", new object[] { "Scope Out", "Settings" }));
             call("DeleteSection", new object[] { "Settings" });
             Assert.False((bool)call("KeyExists", new object[] { "Scope Out", "Settings" }));
