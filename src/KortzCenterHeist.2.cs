@@ -149,12 +149,12 @@ namespace KortzCenterHeist
             Function.Call(Hash.SET_PED_HEARING_RANGE, new InputArgument[]
             {
         (InputArgument)tped,
-        (InputArgument)1
+        (InputArgument)1f
             });
             Function.Call(Hash.SET_PED_SEEING_RANGE, new InputArgument[]
             {
                 (InputArgument)tped,
-                (InputArgument)70
+                (InputArgument)70f
             });
             // The vision cone on the blip is shown only before the alarm.
             if (!alerted)

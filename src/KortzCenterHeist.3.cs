@@ -222,6 +222,13 @@ namespace KortzCenterHeist
         private void spawnveh(Model name, Vector3 pos, Vector3 rot, VehicleLockStatus lockcar, int list = 0)
         {
             Vehicle damnveh = World.CreateVehicle(name, pos, 0);
+            // World.CreateVehicle gives null when the model has not loaded in time, so it is asked
+            // again until it gives the vehicle.
+            while (damnveh == null)
+            {
+                Script.Wait(50);
+                damnveh = World.CreateVehicle(name, pos, 0);
+            }
             while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, damnveh)) Script.Wait(50);
             // tveh always holds the most recently spawned vehicle. Callers read it straight after
             // this call.

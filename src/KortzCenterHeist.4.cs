@@ -415,7 +415,7 @@ namespace KortzCenterHeist
                         case 3:
                             return WeaponHash.CombatPistol;
                         case 4:
-                            return WeaponHash.CarbineRifle;
+                            return WeaponHash.APPistol;
                         default:
                             return WeaponHash.Pistol;
                     }

@@ -1009,7 +1009,7 @@ namespace KortzCenterHeist
                     vaultcontstring = "m26_1_prop_m61_oegg_01f";
                     break;
                 case (21):
-                    vaultcontstring = "m26_1_prop_m61_loot_rings_01a";
+                    vaultcontstring = "m26_1_prop_m61_oegg_01b";
                     break;
                 case (22):
                     vaultcontstring = "m26_1_prop_m61_oegg_01f";

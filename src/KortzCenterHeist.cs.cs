@@ -297,7 +297,7 @@ namespace KortzCenterHeist
         /// </summary>
         private void rndinp()
         {
-            switch (Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 2))
+            switch (Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 3))
             {
                 case 0:
                     vaultcontstring = "~INPUT_SPRINT~, ";
@@ -309,7 +309,7 @@ namespace KortzCenterHeist
                     vaultcontstring = "~INPUT_ATTACK~, ";
                     break;
             }
-            switch (Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 2))
+            switch (Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 3))
             {
                 case 0:
                     vaultcontstring2 = "~INPUT_ENTER~, ";
@@ -321,7 +321,7 @@ namespace KortzCenterHeist
                     vaultcontstring2 = "~INPUT_SCRIPT_PAD_DOWN~, ";
                     break;
             }
-            switch (Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 2))
+            switch (Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 3))
             {
                 case 0:
                     vaultcontstring22 = "~INPUT_JUMP~ ";
@@ -423,12 +423,18 @@ namespace KortzCenterHeist
             if (!model.IsValid || !model.IsInCdImage) return;
            
             // Waits at most about 2150 ms in total, then creates the ped whether or not the model
-            // has finished loading.
+            // has finished loading. World.CreatePed gives null while it has not, so it is asked
+            // again until it gives the ped.
             if (!model.IsLoaded) Script.Wait(50);
             if (!model.IsLoaded) Script.Wait(50);
             if (!model.IsLoaded) Script.Wait(50);
             if (!model.IsLoaded) Script.Wait(2000);
             Ped newPed = World.CreatePed(model, pos, heading);
+            while (newPed == null)
+            {
+                Script.Wait(50);
+                newPed = World.CreatePed(model, pos, heading);
+            }
             while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, newPed))
                 Script.Wait(50);
             newPed.RandomizeOutfit();

@@ -1,5 +1,6 @@
 using System.Linq;
 using GTA;
+using GTA.Native;
 using Xunit;
 
 namespace KortzCenterHeist.Tests
@@ -16,6 +17,10 @@ namespace KortzCenterHeist.Tests
             At(2631f, 5899.5f);
             Assert.True(FarGuard.IsInCombatAgainst(Player));
             Assert.Equal(1, Alerts);
+            // The game reads both ranges as floats: an int would reach it as a tiny range.
+            var ranges = ScriptHost.Calls.Where(c => c.Arguments.Length == 2 && c.Arguments[0] == FarGuard);
+            Assert.Equal(1f, Assert.IsType<float>(ranges.Single(c => c.Hash == Hash.SET_PED_HEARING_RANGE).Arguments[1]));
+            Assert.Equal(70f, Assert.IsType<float>(ranges.Single(c => c.Hash == Hash.SET_PED_SEEING_RANGE).Arguments[1]));
         }
 
         [Fact]
