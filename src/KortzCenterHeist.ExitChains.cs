@@ -14,11 +14,11 @@ namespace KortzCenterHeist
         /// runs the whole unlock, teleport and cutscene sequence, blocking this script through its
         /// waits.
         /// </summary>
-        private void j(Prop b)
+        private void exitchain(Prop b)
         {
             if (Game.Player.Character.Position.DistanceTo(b.Position) < 1.4f)
             {
-                Displayexit("Press ~INPUT_CONTEXT~ to unlock the Exhibition exit.");
+                Displayhelp("Press ~INPUT_CONTEXT~ to unlock the Exhibition exit.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
                 {
 

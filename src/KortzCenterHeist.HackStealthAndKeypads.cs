@@ -12,7 +12,7 @@ namespace KortzCenterHeist
         /// (hackfive 3 gives slice_04). An index outside 0..7 matches no branch and leaves that
         /// cayos string as it was.
         /// </summary>
-        private void selectingthingstuff()
+        private void selectslices()
         {
 
             //1.1
@@ -357,12 +357,12 @@ namespace KortzCenterHeist
         }
         /// <summary>
         /// Puts the eight indices and eight cayos strings into a matching starting set. Each string
-        /// is the slice that selectingthingstuff would pick for its index: hackone 1 gives
+        /// is the slice that selectslices would pick for its index: hackone 1 gives
         /// slice_02, hacktwo 4 gives slice_05, hackthree 0 gives slice_01, and so on. If one of
         /// these index values is changed, change its cayos string to match, or call
-        /// selectingthingstuff afterwards.
+        /// selectslices afterwards.
         /// </summary>
-        private void defaultshi()
+        private void resethack()
         {
             hackeight = 5;
             firstanimationforcayodone = true;
@@ -631,7 +631,7 @@ namespace KortzCenterHeist
         /// spawnveh is given a zero rotation. The blip is not short-range, so it shows on the map
         /// at any distance.
         /// </summary>
-        private void c(Vector3 a, float b)
+        private void spawnvan(Vector3 a, float b)
         {
             spawnveh("speedo", a, new Vector3(0, 0, 0), VehicleLockStatus.Unlocked, 2);
             tveh.Heading = b;
@@ -647,7 +647,7 @@ namespace KortzCenterHeist
         /// Every prop is added to lootlist. A blip and a boollist entry are added only when add is
         /// true. So boollist grows only for props passed with add set to true.
         /// </summary>
-        private void d(Prop a, bool add = true)
+        private void addkeypad(Prop a, bool add = true)
         {
             lootlist.Add(a);
             if (add)
@@ -665,7 +665,7 @@ namespace KortzCenterHeist
         /// happens until the game time passes freezetimer. The model is checked again on each prop
         /// because the nearby search's filter alone is not relied on.
         /// </summary>
-        private void g(Vector3 b, string model, bool a = true, float range = 5)
+        private void freezeprops(Vector3 b, string model, bool a = true, float range = 5)
         {
 
             if (Game.GameTime > freezetimer)
@@ -687,15 +687,15 @@ namespace KortzCenterHeist
         /// second trigger until other code resets it. Away from the prop, this runs the crouch
         /// state machine instead.
         /// </summary>
-        private void h(Prop a)
+        private void keypadorcrouch(Prop a)
         {
             if (Game.Player.Character.Position.DistanceTo(a.Position) < 1.4f && genloot == 0 && blipexist(a.CurrentBlip))
             {
                 if (a == pb3)
                 {
-                    Displayexit("Press ~INPUT_CONTEXT~ to disable the laser grid.");
+                    Displayhelp("Press ~INPUT_CONTEXT~ to disable the laser grid.");
                 }
-                else Displayexit("Press ~INPUT_CONTEXT~ to disable this section of the laser grid.");
+                else Displayhelp("Press ~INPUT_CONTEXT~ to disable this section of the laser grid.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
                 {
                     genloot = 5;
@@ -792,7 +792,7 @@ namespace KortzCenterHeist
         /// time, whether or not the key is pressed again. About one second of draining takes 2750
         /// off D6. D8 stays at 1 in this method, so the drain does not stop here.
         /// </summary>
-        private void i(GTA.Control a)
+        private void drain(GTA.Control a)
         {
             if (D8 == 0)
             {

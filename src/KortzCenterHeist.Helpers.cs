@@ -164,7 +164,7 @@ namespace KortzCenterHeist
             }
             m = a;
         }
-        private void li()
+        private void load()
         {
             Function.Call(Hash.REQUEST_IPL, "m26_1_int_art_worshop");
             // Only the exact string "1" turns scopedo or music on; a missing value falls back to "0".
@@ -338,7 +338,7 @@ namespace KortzCenterHeist
         /// Also turns weapon switching back on and sets st to 2 seconds from now, which other code
         /// can check against GameTime.
         /// </summary>
-        private void Displayexit(string text)
+        private void Displayhelp(string text)
         {
             Function.Call(Hash.SET_PED_CAN_SWITCH_WEAPON, Game.Player.Character, true);
             st = Game.GameTime + 2000;
@@ -457,7 +457,7 @@ namespace KortzCenterHeist
         /// <summary>
         /// The model selected here is stored in ab and its animation in ac.
         /// </summary>
-        private void f()
+        private void rndidle()
         {
             int randomInt = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 4);
             switch (randomInt)

@@ -81,7 +81,7 @@ namespace KortzCenterHeist
                 trig();
             }
         }
-        WeaponHash w()
+        WeaponHash guardweapon()
         {
             // Pack stat index 8 selects the guard weapon; any value outside 0 to 7 falls back to
             // Pistol.
@@ -112,12 +112,12 @@ namespace KortzCenterHeist
             }
         }
         
-        void forge(Vector3 a, float b, bool canwander = true, bool topl2 = false)
+        void spawnguard(Vector3 a, float b, bool canwander = true, bool topl2 = false)
         {
             // The spawn helper leaves the new ped in tped, which every following line configures.
             spawnpedtolist("s_m_m_kortzsecurity_01", a, b, 1);
             // With pack stat index 2 equal to 0 the weapon is given already equipped.
-            tped.Weapons.Give(w(), 999, Function.Call<int>(Hash.GET_PACK_INT_STAT, new InputArgument[]
+            tped.Weapons.Give(guardweapon(), 999, Function.Call<int>(Hash.GET_PACK_INT_STAT, new InputArgument[]
             {
         (InputArgument)0,
         (InputArgument)2

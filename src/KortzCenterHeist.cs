@@ -289,7 +289,7 @@ namespace KortzCenterHeist
             // Load: the board and its blip go only in OnShutdown.
             if (!spawns)
             {
-                li();
+                load();
                 spawnproptolistrdr("prop_planning_b1", new Vector3(706.5f, -965.0f, 30.4f), new Vector3(0f, 0f, 90f), true, true, -1);
                 permprops.Add(temproprdr);
                 spawnblip(temproprdr.Position, "Kortz Center Heist", 521, BlipColor.Green, true, false, 1);
@@ -303,7 +303,7 @@ namespace KortzCenterHeist
             // Start
             if (missions == 0 && !tbool4 && near(permprops[0].Position, 2f))
             {
-                Displayexit("Press ~INPUT_CONTEXT~ to plan the Kortz Center Heist.");
+                Displayhelp("Press ~INPUT_CONTEXT~ to plan the Kortz Center Heist.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
                 {
                     Game.Player.Character.Task.PlayAnimation("anim@amb@board_room@whiteboard@", "read_01");
@@ -312,7 +312,7 @@ namespace KortzCenterHeist
                     clearall();
                     saveOutfit(Game.Player.Character);
                     eqbag(true);
-                    c(new Vector3(712.0f, -978.0f, 24.1f), 270f);
+                    spawnvan(new Vector3(712.0f, -978.0f, 24.1f), 270f);
                     spawnblip(new Vector3(-2230.0f, 265.0f, 174.6f), "Kortz Center", 1, BlipColor.Yellow, false, true, 2);
                     mblip = objblip;
                     PictureNotification("Lester", "The Kortz Center shows its art tonight. Take the van to the entrance, get in unseen and take what you can.", "CHAR_LESTER");
@@ -322,7 +322,7 @@ namespace KortzCenterHeist
             // Enter: the exhibition is spawned and the player put inside.
             if (missions == 1 && near(mblip.Position, 2f))
             {
-                Displayexit("Press ~INPUT_CONTEXT~ to enter the Kortz Center.");
+                Displayhelp("Press ~INPUT_CONTEXT~ to enter the Kortz Center.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
                 {
                     fade(false, 1000);
@@ -333,7 +333,7 @@ namespace KortzCenterHeist
                     pb1 = spawnmisprop("prop_ld_keypad_01", new Vector3(2625.0f, 5883.0f, -60.5f), 270f);
                     pb2 = spawnmisprop("prop_ld_keypad_01", new Vector3(2625.0f, 5887.0f, -60.5f), 270f);
                     pb3 = spawnmisprop("prop_ld_keypad_01", new Vector3(2639.0f, 5894.0f, -60.5f), 90f);
-                    d(pb1); d(pb2); d(pb3);
+                    addkeypad(pb1); addkeypad(pb2); addkeypad(pb3);
                     spawnpainting(new Vector3(2624.2f, 5885.0f, -60.5f), 90f);
                     spawnpainting(new Vector3(2639.8f, 5884.0f, -60.5f), 270f);
                     spawnpainting(new Vector3(2624.2f, 5905.0f, -60.5f), 90f);
@@ -347,13 +347,13 @@ namespace KortzCenterHeist
                     seccam(new Vector3(2639.5f, 5912.5f, -58f), 225f);
                     seccam(new Vector3(2631.5f, 5911.5f, -58f), 0f);
                     cctvterm = spawnmisprop("prop_monitor_02", new Vector3(2629.0f, 5880.5f, -61f), 180f);
-                    forge(new Vector3(2625.0f, 5912.0f, -60.98f), 90f, false);
-                    forge(new Vector3(2639.0f, 5888.0f, -60.98f), 270f, false);
-                    forge(new Vector3(2632.0f, 5929.0f, -60.98f), 180f);
+                    spawnguard(new Vector3(2625.0f, 5912.0f, -60.98f), 90f, false);
+                    spawnguard(new Vector3(2639.0f, 5888.0f, -60.98f), 270f, false);
+                    spawnguard(new Vector3(2632.0f, 5929.0f, -60.98f), 180f);
                     for (int i = 0; i < 2; i++)
                     {
                         spawnpedtolist(i == 0 ? "a_m_y_business_01" : "a_f_y_business_01", i == 0 ? new Vector3(2637.0f, 5880.5f, -60.98f) : new Vector3(2626.0f, 5893.0f, -60.98f), i == 0 ? 270f : 90f, 1);
-                        f();
+                        rndidle();
                         tped.Task.PlayAnimation(ab, ac, 8f, -1, AnimationFlags.Loop);
                         setrel(false);
                         setNoHear();
@@ -428,7 +428,7 @@ namespace KortzCenterHeist
                 }
                 if (camonlist.Contains(true) && near(cctvterm.Position, 1.4f))
                 {
-                    Displayexit("Press ~INPUT_CONTEXT~ to turn off the security cameras.");
+                    Displayhelp("Press ~INPUT_CONTEXT~ to turn off the security cameras.");
                     if (Game.IsControlJustPressed(2, GTA.Control.Context))
                     {
                         enteranim();
@@ -456,9 +456,9 @@ namespace KortzCenterHeist
                     if (boollist[1]) drawupdownlas(vx2, vy2);
                     if (!boollist.Contains(true)) gate = 13;
                 }
-                if (propexist(pb1)) h(pb1);
-                if (propexist(pb2)) h(pb2);
-                if (propexist(pb3)) h(pb3);
+                if (propexist(pb1)) keypadorcrouch(pb1);
+                if (propexist(pb2)) keypadorcrouch(pb2);
+                if (propexist(pb3)) keypadorcrouch(pb3);
                 if (genloot == 5 && Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, gtimer) >= 1f)
                 {
                     rootprop.CurrentBlip.Remove();
@@ -495,10 +495,10 @@ namespace KortzCenterHeist
                 // Vault: the fingerprint hack opens the door to the deposit boxes and the tables.
                 if (!vunlocked && tii == -1 && near(finger.Position, 1.4f))
                 {
-                    Displayexit("Press ~INPUT_CONTEXT~ to hack the fingerprint scanner.");
+                    Displayhelp("Press ~INPUT_CONTEXT~ to hack the fingerprint scanner.");
                     if (Game.IsControlJustPressed(2, GTA.Control.Context))
                     {
-                        defaultshi();
+                        resethack();
                         tii = 1;
                     }
                 }
@@ -534,7 +534,7 @@ namespace KortzCenterHeist
                             case 7: hackseven = (hackseven + step) % 8; break;
                             case 8: hackeight = (hackeight + step) % 8; break;
                         }
-                        selectingthingstuff();
+                        selectslices();
                     }
                     if (hackone == 0 && hacktwo == 1 && hackthree == 2 && hackfour == 3 && hackfive == 4 && hacksix == 5 && hackseven == 6 && hackeight == 7)
                     {
@@ -548,7 +548,7 @@ namespace KortzCenterHeist
                 {
                     if (vunlocked && dbai == -1 && blipexist(box.CurrentBlip) && near(box.Position, 1.4f))
                     {
-                        Displayexit("Press ~INPUT_CONTEXT~ to drill the deposit box.");
+                        Displayhelp("Press ~INPUT_CONTEXT~ to drill the deposit box.");
                         if (Game.IsControlJustPressed(2, GTA.Control.Context)) createdepositscene(box, box.CurrentBlip, "pattern_03", dpl.IndexOf(box) + 1);
                     }
                 }
@@ -563,7 +563,7 @@ namespace KortzCenterHeist
                     case 11:
                         if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, drillingintthings) >= 1f)
                         {
-                            Displayexit("Hold ~INPUT_ATTACK~ to drill.");
+                            Displayhelp("Hold ~INPUT_ATTACK~ to drill.");
                             if (Game.IsControlPressed(2, GTA.Control.Attack)) dphase += 0.01f;
                             if (dphase >= 1f)
                             {
@@ -580,7 +580,7 @@ namespace KortzCenterHeist
                 {
                     if (vunlocked && cashtablelooting1index2 == -1 && propexist(pile) && near(pile.Position, 1.4f))
                     {
-                        Displayexit("Press ~INPUT_CONTEXT~ to grab the " + (pile == misprop ? "cash." : "gold."));
+                        Displayhelp("Press ~INPUT_CONTEXT~ to grab the " + (pile == misprop ? "cash." : "gold."));
                         if (Game.IsControlJustPressed(2, GTA.Control.Context)) createtablelootingscene(pile, pile.CurrentBlip, pile == misprop ? "Cash" : "Gold");
                     }
                 }
@@ -594,7 +594,7 @@ namespace KortzCenterHeist
                         cashtablelooting1index2 = 31;
                         break;
                     case 31:
-                        Displayexit("Press ~INPUT_FRONTEND_CANCEL~ to stop grabbing.");
+                        Displayhelp("Press ~INPUT_FRONTEND_CANCEL~ to stop grabbing.");
                         if (Game.IsControlJustPressed(2, GTA.Control.FrontendCancel)) backingass2 = true;
                         if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, playergrabcasht1) >= 1f)
                         {
@@ -624,7 +624,7 @@ namespace KortzCenterHeist
                 // Exit
                 foreach (Prop l in new[] { l1, l2, l3, l4, l5, l6 })
                 {
-                    if (propexist(l)) j(l);
+                    if (propexist(l)) exitchain(l);
                 }
                 if (tbool4)
                 {
@@ -636,7 +636,7 @@ namespace KortzCenterHeist
                     clearall();
                 }
             }
-            // After the exit cutscene the screen that j faded out comes back, the player's
+            // After the exit cutscene the screen that exitchain faded out comes back, the player's
             // invincibility is restored and the cutscene peds go.
             if (tbool4 && missions == 0 && !Function.Call<bool>(Hash.IS_CUTSCENE_PLAYING))
             {
@@ -1149,7 +1149,7 @@ namespace KortzCenterHeist
             {
                 if (propexist(items[i]) && near(spots[i], 1f))
                 {
-                    Displayexit("Press ~INPUT_CONTEXT~ to " + text + ".");
+                    Displayhelp("Press ~INPUT_CONTEXT~ to " + text + ".");
                     if (Game.IsControlJustPressed(2, GTA.Control.Context)) return i;
                 }
             }

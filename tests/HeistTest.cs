@@ -79,7 +79,7 @@ namespace KortzCenterHeist.Tests
             }
         }
 
-        // Opens the vault: the hack at the scanner, solved from the rows defaultshi sets.
+        // Opens the vault: the hack at the scanner, solved from the rows resethack sets.
         protected static void Solve()
         {
             At(2634f, 5909.3f);
