@@ -18,8 +18,8 @@ namespace KortzCenterHeist
         {
             Function.Call(Hash.REMOVE_ANIM_DICT, "anim@scripted@kortz@ig10_meth_smash_glass@male@");
             lootcam = false;
-            genloot = -1;
-            tii = -1;
+            keypadstate = -1;
+            hackstate = -1;
             m = 0;
             // These four lists are only emptied here. Whatever they refer to is not deleted by
             // this method.
@@ -221,18 +221,18 @@ namespace KortzCenterHeist
         /// </summary>
         private void spawnveh(Model name, Vector3 pos, Vector3 rot, VehicleLockStatus lockcar, int list = 0)
         {
-            Vehicle damnveh = World.CreateVehicle(name, pos, 0);
+            Vehicle newVeh = World.CreateVehicle(name, pos, 0);
             // World.CreateVehicle gives null when the model has not loaded in time, so it is asked
             // again until it gives the vehicle.
-            while (damnveh == null)
+            while (newVeh == null)
             {
                 Script.Wait(50);
-                damnveh = World.CreateVehicle(name, pos, 0);
+                newVeh = World.CreateVehicle(name, pos, 0);
             }
-            while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, damnveh)) Script.Wait(50);
+            while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, newVeh)) Script.Wait(50);
             // tveh always holds the most recently spawned vehicle. Callers read it straight after
             // this call.
-            tveh = damnveh;
+            tveh = newVeh;
             tveh.Rotation = rot;
             tveh.LockStatus = lockcar;
             switch (list)

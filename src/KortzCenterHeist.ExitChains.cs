@@ -40,8 +40,8 @@ namespace KortzCenterHeist
 
                     // The player and the chain prop use separate synchronized scenes placed at the
                     // same origin and heading, so both animations line up on the prop.
-                    gtimer = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, gtimer, "anim@scripted@kortz@ig9_chain_key@male@", "action_player", 3.0f, -1.0f, 3341, 16, 1148846080, 0);
+                    playerscene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, playerscene, "anim@scripted@kortz@ig9_chain_key@male@", "action_player", 3.0f, -1.0f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)4683160558567068594L, Game.Player.Character);
                     D5 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, rootprop, D5, "action_lockchain", "anim@scripted@kortz@ig9_chain_key@male@", 1.0f, -1.0f, 0, 1148846080);
@@ -100,7 +100,7 @@ namespace KortzCenterHeist
                     Script.Wait(1500);
                     Function.Call(Hash.START_CUTSCENE, 0);
                     gate = 24;
-                    tbool4 = true;
+                    exitcutscene = true;
                 }
             }
         }

@@ -526,10 +526,10 @@ namespace KortzCenterHeist
         /// new run. The audio banks and anim dictionaries are only requested here, so they may
         /// still be loading when the scene starts.
         /// </summary>
-        private void createdepositscene(Prop prop, Blip blip, string pattern, int animindexl, bool usePropsBlip = false)
+        private void createdepositscene(Prop prop, Blip blip, string pattern, int lockbox, bool usePropsBlip = false)
         {
-            dindexphasenum = animindexl;
-            depobocprop2 = prop;
+            lockboxnum = lockbox;
+            depositboxprop = prop;
 
             drillpatern = pattern;
             second2 = 3;
@@ -556,8 +556,8 @@ namespace KortzCenterHeist
             Function.Call(Hash.REQUEST_ANIM_DICT, "anim_heist@hs3f@ig10_lockbox_drill@pattern_03@lockbox_03@male@");
 
             Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "casino_heist_finale_general_01", 0, -1);
-            // dbai is set last, after every field above has its new value.
-            dbai = 10;
+            // drillstate is set last, after every field above has its new value.
+            drillstate = 10;
         }
         /// <summary>
         /// Puts the mission into stealth mode. alerted is cleared, so newStealthTick starts
@@ -579,24 +579,24 @@ namespace KortzCenterHeist
         {
             if (!alerted)
             {
-                foreach (Ped mainp in mispeds)
+                foreach (Ped guard in mispeds)
                 {
-                    if (propexist(mainp))
+                    if (propexist(guard))
                     {
                         // Only guards that can see the player ahead of them count here. A player
                         // standing behind a guard is not spotted.
-                        if (Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT, mainp, Game.Player.Character, 17))
+                        if (Function.Call<bool>(Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT, guard, Game.Player.Character, 17))
                         {
-                            if (!mainp.IsInCombatAgainst(Game.Player.Character))
+                            if (!guard.IsInCombatAgainst(Game.Player.Character))
                             {
-                                if (Game.Player.Character.Position.DistanceTo(mainp.Position) < range)
+                                if (Game.Player.Character.Position.DistanceTo(guard.Position) < range)
                                 {
                                     // The best weapon is selected before the switch to the hostile
                                     // group and the fight task. This way the guard opens the fight
                                     // with that weapon.
-                                    mainp.Weapons.Select(mainp.Weapons.BestWeapon);
-                                    mainp.RelationshipGroup = Game.GenerateHash(badrel);
-                                    mainp.Task.FightAgainst(Game.Player.Character);
+                                    guard.Weapons.Select(guard.Weapons.BestWeapon);
+                                    guard.RelationshipGroup = Game.GenerateHash(badrel);
+                                    guard.Task.FightAgainst(Game.Player.Character);
                                 }
 
                             }
@@ -605,7 +605,7 @@ namespace KortzCenterHeist
                         // player firing a weapon that is not silenced. The alarm does not depend on
                         // sight or range. It is checked for each guard that exists until it is raised,
                         // so it is raised once.
-                        if (!alerted && ((mainp.IsAlive && mainp.IsShooting) || (Game.Player.Character.IsShooting && !Function.Call<bool>(Hash.IS_PED_CURRENT_WEAPON_SILENCED, Game.Player.Character)))) alert();
+                        if (!alerted && ((guard.IsAlive && guard.IsShooting) || (Game.Player.Character.IsShooting && !Function.Call<bool>(Hash.IS_PED_CURRENT_WEAPON_SILENCED, Game.Player.Character)))) alert();
                     }
                 }
                 // alerted can only be true here if alert() set it during the loop above. So this
@@ -613,13 +613,13 @@ namespace KortzCenterHeist
                 // those that never saw the player.
                 if (alerted)
                 {
-                    foreach (Ped mainp in mispeds)
+                    foreach (Ped guard in mispeds)
                     {
-                        if (propexist(mainp))
+                        if (propexist(guard))
                         {
-                            mainp.Weapons.Select(mainp.Weapons.BestWeapon);
-                            mainp.RelationshipGroup = Game.GenerateHash(badrel);
-                            mainp.Task.FightAgainst(Game.Player.Character);
+                            guard.Weapons.Select(guard.Weapons.BestWeapon);
+                            guard.RelationshipGroup = Game.GenerateHash(badrel);
+                            guard.Task.FightAgainst(Game.Player.Character);
                         }
                     }
                 }
@@ -644,15 +644,15 @@ namespace KortzCenterHeist
             tveh.SecondaryColor = VehicleColor.WornBlack;
         }
         /// <summary>
-        /// Every prop is added to lootlist. A blip and a boollist entry are added only when add is
-        /// true. So boollist grows only for props passed with add set to true.
+        /// Every prop is added to keypadlist. A blip and a laseron entry are added only when add is
+        /// true. So laseron grows only for props passed with add set to true.
         /// </summary>
         private void addkeypad(Prop a, bool add = true)
         {
-            lootlist.Add(a);
+            keypadlist.Add(a);
             if (add)
             {
-                boollist.Add(true);
+                laseron.Add(true);
                 a.AddBlip();
                 a.CurrentBlip.Sprite = (BlipSprite)772;
                 a.CurrentBlip.Color = BlipColor.White;
@@ -670,40 +670,40 @@ namespace KortzCenterHeist
 
             if (Game.GameTime > freezetimer)
             {
-                Prop[] jv = World.GetNearbyProps(b, range, new Model(model));
-                if (jv.Length > 0)
+                Prop[] props = World.GetNearbyProps(b, range, new Model(model));
+                if (props.Length > 0)
                 {
-                    for (int i = 0; i < jv.Length; i++)
+                    for (int i = 0; i < props.Length; i++)
                     {
-                        if (jv[i].Model == new Model(model)) jv[i].FreezePosition = a;
+                        if (props[i].Model == new Model(model)) props[i].FreezePosition = a;
                     }
                 }
             }
         }
 
         /// <summary>
-        /// When near a keypad prop with an active blip, and no grid switch is running (genloot 0),
-        /// the player can press Context to play the switch animation. Setting genloot to 5 blocks a
-        /// second trigger until other code resets it. Away from the prop, this runs the crouch
-        /// state machine instead.
+        /// When near a keypad prop with an active blip, and no grid switch is running (keypadstate
+        /// 0), the player can press Context to play the switch animation. Setting keypadstate to 5
+        /// blocks a second trigger until other code resets it. Away from the prop, this runs the
+        /// crouch state machine instead.
         /// </summary>
         private void keypadorcrouch(Prop a)
         {
-            if (Game.Player.Character.Position.DistanceTo(a.Position) < 1.4f && genloot == 0 && blipexist(a.CurrentBlip))
+            if (Game.Player.Character.Position.DistanceTo(a.Position) < 1.4f && keypadstate == 0 && blipexist(a.CurrentBlip))
             {
-                if (a == pb3)
+                if (a == keypad3)
                 {
                     Displayhelp("Press ~INPUT_CONTEXT~ to disable the laser grid.");
                 }
                 else Displayhelp("Press ~INPUT_CONTEXT~ to disable this section of the laser grid.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
                 {
-                    genloot = 5;
+                    keypadstate = 5;
                     rootprop = a;
                     // Two scenes are created at the prop's position and heading: one drives the
                     // player and one drives the prop, so the two animations stay aligned.
-                    gtimer = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, gtimer, "anim@gangops@hanger@fuse_box@", "switch_on", 3f, -1f, 3341, 16, 1148846080, 0);
+                    playerscene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, playerscene, "anim@gangops@hanger@fuse_box@", "switch_on", 3f, -1f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
                     D5 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, rootprop, D5, "switch_on_box", "anim@gangops@hanger@fuse_box@", 1f, -1f, 0, 1148846080);

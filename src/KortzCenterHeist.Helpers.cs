@@ -167,8 +167,8 @@ namespace KortzCenterHeist
         private void load()
         {
             Function.Call(Hash.REQUEST_IPL, "m26_1_int_art_worshop");
-            // Only the exact string "1" turns scopedo or music on; a missing value falls back to "0".
-            scopedo = Read("Scope Out", "Settings", "0") == "1";
+            // Only the exact string "1" turns scopeout or music on; a missing value falls back to "0".
+            scopeout = Read("Scope Out", "Settings", "0") == "1";
             music = Read("Music", "Settings", "0") == "1";
             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@amb@board_room@whiteboard@");
         }
@@ -185,26 +185,26 @@ namespace KortzCenterHeist
         {
                 cashnuts = false;
                 lootcam = true;
-                backingass2 = false;
-                cashtable1blip2 = blip;
-                textlooting = text;
-                cashprop2 = loot;
+                stopgrabbing = false;
+                grabblip = blip;
+                loottype = text;
+                grabpile = loot;
                 if (text == "Gold" || text == "Drives" || text == "Book")
                 {
                     tablerangefloat2 = 0.33f;
                     bagrangefloat2 = 0.36f;
-                    cashorgoldanimtable22 = "grab_gold";
-                    cashorgoldanimtable21 = "anim@scripted@heist@ig1_table_grab@gold@male@";
+                    grabanim = "grab_gold";
+                    grabdict = "anim@scripted@heist@ig1_table_grab@gold@male@";
                 }
                 else
                 {
                     tablerangefloat2 = 0.45f;
                     bagrangefloat2 = 0.4f;
-                    cashorgoldanimtable22 = "grab_cash";
-                    cashorgoldanimtable21 = "anim@scripted@heist@ig1_table_grab@cash@male@";
+                    grabanim = "grab_cash";
+                    grabdict = "anim@scripted@heist@ig1_table_grab@cash@male@";
                 }
                 // Looting always restarts from index 30 for each new scene.
-                cashtablelooting1index2 = 30;
+                tablestate = 30;
         }
         /// <summary>
         /// Starts a synchronized scene at prop a in which the player plays anim from dict, and
@@ -380,7 +380,7 @@ namespace KortzCenterHeist
         /// Blocks the script, yielding 50 ms at a time, until the model is loaded and then until
         /// the prop exists. An invalid model or one missing from the game files creates nothing.
         /// </summary>
-        private void spawnproptolistrdr(string modelname, Vector3 pos, Vector3 rot, bool freeze, bool collision, int list = 0, bool grn = false)
+        private void spawnproptolistrdr(string modelname, Vector3 pos, Vector3 rot, bool freeze, bool collision, int list = 0, bool placeonground = false)
         {
             Model val = new Model(modelname);
             val.Request(10000);
@@ -391,7 +391,7 @@ namespace KortzCenterHeist
                 {
                     Script.Wait(50);
                 }
-                this.temproprdr = World.CreateProp(val, pos, rot, false, grn);
+                this.temproprdr = World.CreateProp(val, pos, rot, false, placeonground);
                 while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, new InputArgument[]
                 {
                     this.temproprdr
@@ -455,7 +455,7 @@ namespace KortzCenterHeist
             }
         }
         /// <summary>
-        /// The model selected here is stored in ab and its animation in ac.
+        /// The animation dictionary picked here is stored in idledict and its animation in idleanim.
         /// </summary>
         private void rndidle()
         {
@@ -463,20 +463,20 @@ namespace KortzCenterHeist
             switch (randomInt)
             {
                 case 0:
-                    ab = "missheistpaletoscoresetup_setup2";
-                    ac = "cops_response_waitloop_bank_clerk3";
+                    idledict = "missheistpaletoscoresetup_setup2";
+                    idleanim = "cops_response_waitloop_bank_clerk3";
                     break;
                 case 1:
-                    ab = "missheistpaletoscoresetup_setup2";
-                    ac = "cops_response_waitloop_bank_clerk2";
+                    idledict = "missheistpaletoscoresetup_setup2";
+                    idleanim = "cops_response_waitloop_bank_clerk2";
                     break;
                 case 2:
-                    ab = "missheistpaletoscoresetup_setup2";
-                    ac = "cops_response_waitloop_bank_manager";
+                    idledict = "missheistpaletoscoresetup_setup2";
+                    idleanim = "cops_response_waitloop_bank_manager";
                     break;
                 case 3:
-                    ab = "missmic_4premierjimwaitbef_prem";
-                    ac = "wait_base";
+                    idledict = "missmic_4premierjimwaitbef_prem";
+                    idleanim = "wait_base";
                     break;
             }
         }

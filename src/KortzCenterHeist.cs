@@ -36,7 +36,7 @@ namespace KortzCenterHeist
         private int avicci;
         private const string allyrel = "kortzgood";
         private const string badrel = "kortzbad";
-        private int dbai = -1;
+        private int drillstate = -1;
         private List<Vehicle> misvehs = new List<Vehicle>();
         private int failifenemded = -1;
         private int whctyp = -1;
@@ -68,7 +68,7 @@ namespace KortzCenterHeist
         private int bdai = -1;
         private int st = -1;
         private List<Ped> pedlist = new List<Ped>();
-        private int gtimer = 1;
+        private int playerscene = 1;
         private List<Blip> objblips2 = new List<Blip>();
         private bool lootcam = false;
         private int ni, m = 0;
@@ -89,12 +89,12 @@ namespace KortzCenterHeist
         private List<GTA.Native.WeaponComponent> lastComponents = new List<GTA.Native.WeaponComponent>();
         private int grindsoundint;
         private int displaytextcashindex = -1;
-        private int cashtablelooting1index2 = -1;
-        private bool backingass2 = false;
+        private int tablestate = -1;
+        private bool stopgrabbing = false;
         private bool da = true;
         private bool inc = false;
         private bool inc2 = false;
-        private int tii = -1;
+        private int hackstate = -1;
         private bool tbool1c = true;
         private bool tbool2c = true;
         private bool tbool3c = true;
@@ -107,7 +107,7 @@ namespace KortzCenterHeist
         private List<int> dindexlist = new List<int>();
         private Vector3 mispos;
         private float mished;
-        private Prop depobocprop2;
+        private Prop depositboxprop;
         private bool stealth = false;
         private List<Ped> cutpeds = new List<Ped>();
         private List<Ped> spottedlist = new List<Ped>();
@@ -116,8 +116,8 @@ namespace KortzCenterHeist
         private Prop laptop2;
         private int washmashstock;
         private int gate = -1;
-        private List<Prop> lootlist = new List<Prop>();
-        private int genloot = -1;
+        private List<Prop> keypadlist = new List<Prop>();
+        private int keypadstate = -1;
         private string vaultcontstring = "";
         private bool iscontroldisabled = false;
         private string vaultcontstring2 = "";
@@ -125,14 +125,14 @@ namespace KortzCenterHeist
         private int missions = 0;
         private Ped misped;
         private List<int> dl = new List<int>();
-        private List<Prop> dpl = new List<Prop>();
-        private bool tbool1, tbool2, tbool3, tbool4;
+        private List<Prop> depositlist = new List<Prop>();
+        private bool tbool1, tbool2, tbool3, exitcutscene;
         private int timer;
         private float bagrangefloat2;
         private Prop rootprop;
-        private int drillingintthings;
-        private Prop misprop;
-        private List<bool> boollist = new List<bool>();
+        private int drillscene;
+        private Prop cashpile;
+        private List<bool> laseron = new List<bool>();
         private List<Prop> camlist = new List<Prop>();
         private List<Prop> camseelist = new List<Prop>();
         private List<float> lasy = new List<float>();
@@ -148,10 +148,10 @@ namespace KortzCenterHeist
         private Ped tped;
         private Blip depoblip,objblip;
         private Prop temproprdr;
-        private string ab, ac, drillpatern;
+        private string idledict, idleanim, drillpatern;
         private int stage;
         private Prop laptopprop;
-        private Blip mblip;
+        private Blip entranceblip;
         private float outhed2;
         private float outhed1;
         private Vector3 outpos;
@@ -176,17 +176,17 @@ namespace KortzCenterHeist
         private bool spawns;
         private Prop handcashprop;
         private int drilltimer;
-        private string textlooting;
-        private Prop cashprop2;
-        private string cashorgoldanimtable21;
+        private string loottype;
+        private Prop grabpile;
+        private string grabdict;
         private float gr;
-        private int cashanimt1int;
+        private int grabcount;
         private int totalchecker;
         private int playergrabcasht1;
         private bool cashnuts;
-        private Blip cashtable1blip2;
+        private Blip grabblip;
         private float tablerangefloat2;
-        private string cashorgoldanimtable22;
+        private string grabanim;
         private int totaltake;
         private int playerentercasht1;
         private float dphase;
@@ -201,8 +201,8 @@ namespace KortzCenterHeist
         private int allahsidc;
         private int adsafsdfs;
         private int saindex2;
-        private Prop misprop2;
-        private int dindexphasenum;
+        private Prop goldpile;
+        private int lockboxnum;
         private bool iit;
         private bool don;
         private bool alerted;
@@ -257,16 +257,16 @@ namespace KortzCenterHeist
         private int rl2;
         private int rl3;
         private int freezetimer;
-        private Prop pb1;
-        private Prop pb2;
-        private Prop pb3;
+        private Prop keypad1;
+        private Prop keypad2;
+        private Prop keypad3;
         private Prop finger;
         private Prop dep1;
         private Prop dep2;
         private Prop l5;
         private Prop l6;
         private Prop vdoor;
-        private bool scopedo = false;
+        private bool scopeout = false;
         private bool vunlocked;
         private Prop vdoorold;
         private bool camanims = false;
@@ -301,7 +301,7 @@ namespace KortzCenterHeist
                 clearall();
             }
             // Start
-            if (missions == 0 && !tbool4 && near(permprops[0].Position, 2f))
+            if (missions == 0 && !exitcutscene && near(permprops[0].Position, 2f))
             {
                 Displayhelp("Press ~INPUT_CONTEXT~ to plan the Kortz Center Heist.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
@@ -314,26 +314,26 @@ namespace KortzCenterHeist
                     eqbag(true);
                     spawnvan(new Vector3(712.0f, -978.0f, 24.1f), 270f);
                     spawnblip(new Vector3(-2230.0f, 265.0f, 174.6f), "Kortz Center", 1, BlipColor.Yellow, false, true, 2);
-                    mblip = objblip;
+                    entranceblip = objblip;
                     PictureNotification("Lester", "The Kortz Center shows its art tonight. Take the van to the entrance, get in unseen and take what you can.", "CHAR_LESTER");
                     missions = 1;
                 }
             }
             // Enter: the exhibition is spawned and the player put inside.
-            if (missions == 1 && near(mblip.Position, 2f))
+            if (missions == 1 && near(entranceblip.Position, 2f))
             {
                 Displayhelp("Press ~INPUT_CONTEXT~ to enter the Kortz Center.");
                 if (Game.IsControlJustPressed(2, GTA.Control.Context))
                 {
                     fade(false, 1000);
                     Script.Wait(1000);
-                    lasy.Clear(); lootlist.Clear(); boollist.Clear(); pstage.Clear(); dv.Clear(); displaylist.Clear(); camonlist.Clear(); spottedlist.Clear(); dpl.Clear();
+                    lasy.Clear(); keypadlist.Clear(); laseron.Clear(); pstage.Clear(); dv.Clear(); displaylist.Clear(); camonlist.Clear(); spottedlist.Clear(); depositlist.Clear();
                     lasy.AddRange(new float[] { 5896f, 5898f, 5900f, 5902f, 5904f, 5906f, 5908f });
                     las1 = 0; las2 = 4; las3 = 1; las4 = 2; las5 = 4; las6 = 3; las7 = 0;
-                    pb1 = spawnmisprop("prop_ld_keypad_01", new Vector3(2625.0f, 5883.0f, -60.5f), 270f);
-                    pb2 = spawnmisprop("prop_ld_keypad_01", new Vector3(2625.0f, 5887.0f, -60.5f), 270f);
-                    pb3 = spawnmisprop("prop_ld_keypad_01", new Vector3(2639.0f, 5894.0f, -60.5f), 90f);
-                    addkeypad(pb1); addkeypad(pb2); addkeypad(pb3);
+                    keypad1 = spawnmisprop("prop_ld_keypad_01", new Vector3(2625.0f, 5883.0f, -60.5f), 270f);
+                    keypad2 = spawnmisprop("prop_ld_keypad_01", new Vector3(2625.0f, 5887.0f, -60.5f), 270f);
+                    keypad3 = spawnmisprop("prop_ld_keypad_01", new Vector3(2639.0f, 5894.0f, -60.5f), 90f);
+                    addkeypad(keypad1); addkeypad(keypad2); addkeypad(keypad3);
                     spawnpainting(new Vector3(2624.2f, 5885.0f, -60.5f), 90f);
                     spawnpainting(new Vector3(2639.8f, 5884.0f, -60.5f), 270f);
                     spawnpainting(new Vector3(2624.2f, 5905.0f, -60.5f), 90f);
@@ -354,7 +354,7 @@ namespace KortzCenterHeist
                     {
                         spawnpedtolist(i == 0 ? "a_m_y_business_01" : "a_f_y_business_01", i == 0 ? new Vector3(2637.0f, 5880.5f, -60.98f) : new Vector3(2626.0f, 5893.0f, -60.98f), i == 0 ? 270f : 90f, 1);
                         rndidle();
-                        tped.Task.PlayAnimation(ab, ac, 8f, -1, AnimationFlags.Loop);
+                        tped.Task.PlayAnimation(idledict, idleanim, 8f, -1, AnimationFlags.Loop);
                         setrel(false);
                         setNoHear();
                         blockflee();
@@ -365,13 +365,13 @@ namespace KortzCenterHeist
                     finger = spawnmisprop("ch_prop_fingerprint_scanner_01a", new Vector3(2634.0f, 5910.3f, -60.5f), 0f);
                     dep1 = spawnmisprop("ch_prop_ch_sec_cabinet_01a", new Vector3(2630.0f, 5915.0f, -60.5f), 180f);
                     dep2 = spawnmisprop("ch_prop_ch_sec_cabinet_01a", new Vector3(2633.0f, 5915.0f, -60.5f), 180f);
-                    dpl.Add(dep1); dpl.Add(dep2);
+                    depositlist.Add(dep1); depositlist.Add(dep2);
                     dep1.AddBlip(); dep2.AddBlip();
                     spawnattatchedprop("h4_prop_h4_cash_stack_01a", new Vector3(0f, 0f, 0.95f), new Vector3(0f, 0f, 0f), spawnmisprop("h4_prop_h4_table_isl_01a", new Vector3(2629.0f, 5918.0f, -61.98f), 0f));
-                    misprop = temproprdr;
+                    cashpile = temproprdr;
                     spawnattatchedprop("h4_prop_h4_gold_stack_01a", new Vector3(0f, 0f, 0.95f), new Vector3(0f, 0f, 0f), spawnmisprop("h4_prop_h4_table_isl_01a", new Vector3(2634.0f, 5918.0f, -61.98f), 0f));
-                    misprop2 = temproprdr;
-                    misprop.AddBlip(); misprop2.AddBlip();
+                    goldpile = temproprdr;
+                    cashpile.AddBlip(); goldpile.AddBlip();
                     l1 = spawnmisprop("prop_cs_padlock", new Vector3(2626.0f, 5926.0f, -60.98f), 0f, false);
                     l2 = spawnmisprop("prop_cs_padlock", new Vector3(2629.0f, 5926.0f, -60.98f), 0f, false);
                     l3 = spawnmisprop("prop_cs_padlock", new Vector3(2632.0f, 5926.0f, -60.98f), 0f, false);
@@ -383,14 +383,14 @@ namespace KortzCenterHeist
                     Game.Player.Character.Heading = 0f;
                     setStealth();
                     gate = 12;
-                    genloot = 0;
+                    keypadstate = 0;
                     vunlocked = false;
-                    dbai = -1;
-                    cashtablelooting1index2 = -1;
+                    drillstate = -1;
+                    tablestate = -1;
                     cashmenu = new UIText("", new Point(1000, 683), 0.5f);
                     Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, "commonmenu", false);
                     msc("MP261_MUSIC_START");
-                    mblip.Remove();
+                    entranceblip.Remove();
                     fade(true, 1000);
                     missions = 4;
                 }
@@ -400,7 +400,7 @@ namespace KortzCenterHeist
                 TakeDrawSprite();
                 cashmenu.Caption = colorcash + "TAKE $" + totaltake;
                 cashmenu.Draw();
-                if (scopedo)
+                if (scopeout)
                 {
                     foreach (Prop p in plist.Concat(displaylist).Concat(cabinetlist))
                     {
@@ -440,10 +440,10 @@ namespace KortzCenterHeist
                         checkpoint();
                     }
                 }
-                // Lasers and keypads: boollist 0 is the tripwire rows, 1 the vertical grid, 2 the whole grid.
+                // Lasers and keypads: laseron 0 is the tripwire rows, 1 the vertical grid, 2 the whole grid.
                 if (gate == 12)
                 {
-                    if (boollist[0])
+                    if (laseron[0])
                     {
                         drawbet(lasy[0], true, las1);
                         drawbet(lasy[1], true, las2);
@@ -453,21 +453,21 @@ namespace KortzCenterHeist
                         drawbet(lasy[5], true, las6);
                         drawbet(lasy[6], true, las7);
                     }
-                    if (boollist[1]) drawupdownlas(vx2, vy2);
-                    if (!boollist.Contains(true)) gate = 13;
+                    if (laseron[1]) drawupdownlas(vx2, vy2);
+                    if (!laseron.Contains(true)) gate = 13;
                 }
-                if (propexist(pb1)) keypadorcrouch(pb1);
-                if (propexist(pb2)) keypadorcrouch(pb2);
-                if (propexist(pb3)) keypadorcrouch(pb3);
-                if (genloot == 5 && Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, gtimer) >= 1f)
+                if (propexist(keypad1)) keypadorcrouch(keypad1);
+                if (propexist(keypad2)) keypadorcrouch(keypad2);
+                if (propexist(keypad3)) keypadorcrouch(keypad3);
+                if (keypadstate == 5 && Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, playerscene) >= 1f)
                 {
                     rootprop.CurrentBlip.Remove();
-                    for (int i = 0; i < boollist.Count; i++)
+                    for (int i = 0; i < laseron.Count; i++)
                     {
-                        if (rootprop == pb3 || lootlist[i] == rootprop) boollist[i] = false;
+                        if (rootprop == keypad3 || keypadlist[i] == rootprop) laseron[i] = false;
                     }
                     checkpoint();
-                    genloot = 0;
+                    keypadstate = 0;
                 }
                 // Art
                 int n = lootnear(plist, pv, "steal the painting");
@@ -493,16 +493,16 @@ namespace KortzCenterHeist
                     totaltake += 50000;
                 }
                 // Vault: the fingerprint hack opens the door to the deposit boxes and the tables.
-                if (!vunlocked && tii == -1 && near(finger.Position, 1.4f))
+                if (!vunlocked && hackstate == -1 && near(finger.Position, 1.4f))
                 {
                     Displayhelp("Press ~INPUT_CONTEXT~ to hack the fingerprint scanner.");
                     if (Game.IsControlJustPressed(2, GTA.Control.Context))
                     {
                         resethack();
-                        tii = 1;
+                        hackstate = 1;
                     }
                 }
-                if (tii == 1)
+                if (hackstate == 1)
                 {
                     const string hackdict = "fingerprint_hacking_minigame";
                     disableplayercontrol();
@@ -541,83 +541,83 @@ namespace KortzCenterHeist
                         vunlocked = true;
                         vdoor.Delete();
                         checkpoint();
-                        tii = -1;
+                        hackstate = -1;
                     }
                 }
-                foreach (Prop box in dpl)
+                foreach (Prop box in depositlist)
                 {
-                    if (vunlocked && dbai == -1 && blipexist(box.CurrentBlip) && near(box.Position, 1.4f))
+                    if (vunlocked && drillstate == -1 && blipexist(box.CurrentBlip) && near(box.Position, 1.4f))
                     {
                         Displayhelp("Press ~INPUT_CONTEXT~ to drill the deposit box.");
-                        if (Game.IsControlJustPressed(2, GTA.Control.Context)) createdepositscene(box, box.CurrentBlip, "pattern_03", dpl.IndexOf(box) + 1);
+                        if (Game.IsControlJustPressed(2, GTA.Control.Context)) createdepositscene(box, box.CurrentBlip, "pattern_03", depositlist.IndexOf(box) + 1);
                     }
                 }
-                string drilldict = "anim_heist@hs3f@ig10_lockbox_drill@" + drillpatern + "@lockbox_0" + dindexphasenum + "@male@";
-                switch (dbai)
+                string drilldict = "anim_heist@hs3f@ig10_lockbox_drill@" + drillpatern + "@lockbox_0" + lockboxnum + "@male@";
+                switch (drillstate)
                 {
                     case 10:
-                        drillingintthings = playscene(depobocprop2, drilldict, "enter");
+                        drillscene = playscene(depositboxprop, drilldict, "enter");
                         dphase = 0f;
-                        dbai = 11;
+                        drillstate = 11;
                         break;
                     case 11:
-                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, drillingintthings) >= 1f)
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, drillscene) >= 1f)
                         {
                             Displayhelp("Hold ~INPUT_ATTACK~ to drill.");
                             if (Game.IsControlPressed(2, GTA.Control.Attack)) dphase += 0.01f;
                             if (dphase >= 1f)
                             {
-                                playscene(depobocprop2, drilldict, "exit");
+                                playscene(depositboxprop, drilldict, "exit");
                                 totaltake += 25000;
-                                depobocprop2.CurrentBlip.Remove();
+                                depositboxprop.CurrentBlip.Remove();
                                 checkpoint();
-                                dbai = -1;
+                                drillstate = -1;
                             }
                         }
                         break;
                 }
-                foreach (Prop pile in new[] { misprop, misprop2 })
+                foreach (Prop pile in new[] { cashpile, goldpile })
                 {
-                    if (vunlocked && cashtablelooting1index2 == -1 && propexist(pile) && near(pile.Position, 1.4f))
+                    if (vunlocked && tablestate == -1 && propexist(pile) && near(pile.Position, 1.4f))
                     {
-                        Displayhelp("Press ~INPUT_CONTEXT~ to grab the " + (pile == misprop ? "cash." : "gold."));
-                        if (Game.IsControlJustPressed(2, GTA.Control.Context)) createtablelootingscene(pile, pile.CurrentBlip, pile == misprop ? "Cash" : "Gold");
+                        Displayhelp("Press ~INPUT_CONTEXT~ to grab the " + (pile == cashpile ? "cash." : "gold."));
+                        if (Game.IsControlJustPressed(2, GTA.Control.Context)) createtablelootingscene(pile, pile.CurrentBlip, pile == cashpile ? "Cash" : "Gold");
                     }
                 }
                 // Table grab: enter, then grabs until four are done or Cancel is pressed, then exit.
-                switch (cashtablelooting1index2)
+                switch (tablestate)
                 {
                     case 30:
-                        playerentercasht1 = playscene(cashprop2, cashorgoldanimtable21, "enter");
+                        playerentercasht1 = playscene(grabpile, grabdict, "enter");
                         playergrabcasht1 = playerentercasht1;
-                        cashanimt1int = 0;
-                        cashtablelooting1index2 = 31;
+                        grabcount = 0;
+                        tablestate = 31;
                         break;
                     case 31:
                         Displayhelp("Press ~INPUT_FRONTEND_CANCEL~ to stop grabbing.");
-                        if (Game.IsControlJustPressed(2, GTA.Control.FrontendCancel)) backingass2 = true;
+                        if (Game.IsControlJustPressed(2, GTA.Control.FrontendCancel)) stopgrabbing = true;
                         if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, playergrabcasht1) >= 1f)
                         {
-                            if (backingass2 || cashanimt1int == 4)
+                            if (stopgrabbing || grabcount == 4)
                             {
-                                playerexitcasht1 = playscene(cashprop2, cashorgoldanimtable21, "exit");
-                                cashtablelooting1index2 = 32;
+                                playerexitcasht1 = playscene(grabpile, grabdict, "exit");
+                                tablestate = 32;
                             }
                             else
                             {
-                                playergrabcasht1 = playscene(cashprop2, cashorgoldanimtable21, cashorgoldanimtable22);
-                                cashanimt1int++;
-                                totaltake += textlooting == "Gold" ? 30000 : 15000;
+                                playergrabcasht1 = playscene(grabpile, grabdict, grabanim);
+                                grabcount++;
+                                totaltake += loottype == "Gold" ? 30000 : 15000;
                             }
                         }
                         break;
                     case 32:
                         if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, playerexitcasht1) >= 1f)
                         {
-                            cashprop2.Delete();
-                            if (blipexist(cashtable1blip2)) cashtable1blip2.Remove();
+                            grabpile.Delete();
+                            if (blipexist(grabblip)) grabblip.Remove();
                             lootcam = false;
-                            cashtablelooting1index2 = -1;
+                            tablestate = -1;
                         }
                         break;
                 }
@@ -626,7 +626,7 @@ namespace KortzCenterHeist
                 {
                     if (propexist(l)) exitchain(l);
                 }
-                if (tbool4)
+                if (exitcutscene)
                 {
                     missions = 55;
                     Game.Player.Money += totaltake;
@@ -638,11 +638,11 @@ namespace KortzCenterHeist
             }
             // After the exit cutscene the screen that exitchain faded out comes back, the player's
             // invincibility is restored and the cutscene peds go.
-            if (tbool4 && missions == 0 && !Function.Call<bool>(Hash.IS_CUTSCENE_PLAYING))
+            if (exitcutscene && missions == 0 && !Function.Call<bool>(Hash.IS_CUTSCENE_PLAYING))
             {
                 fade(true, 500);
                 Game.Player.Character.IsInvincible = D5 == 1;
-                tbool4 = false;
+                exitcutscene = false;
                 clearall();
             }
         }
@@ -915,18 +915,18 @@ namespace KortzCenterHeist
             plist.Add(temproprdr);
             pind.Add(0);
             pstage.Add(0);
-            var ptk = temproprdr;
+            var painting = temproprdr;
             // A marker is attached 1 unit in front of the painting along its local Y axis to get a
             // world position, which is stored in pv. The marker is then deleted.
             spawnproptolistrdr("m26_1_prop_m61_painting_29a", a, new Vector3(0f, 0f, 0f), true, false, -1);
-            temproprdr.AttachTo(ptk, 0, new GTA.Math.Vector3(0f, -1f, 0f), new GTA.Math.Vector3(0f, 0f, 0f));
+            temproprdr.AttachTo(painting, 0, new GTA.Math.Vector3(0f, -1f, 0f), new GTA.Math.Vector3(0f, 0f, 0f));
             pv.Add(temproprdr.Position);
             temproprdr.Delete();
 
             // A second marker at 0.44 along the same axis gives a closer spot, which is stored in
             // pvi, so pv and pvi share indices.
             spawnproptolistrdr("m26_1_prop_m61_painting_29a", a, new Vector3(0f, 0f, 0f), true, false, -1);
-            temproprdr.AttachTo(ptk, 0, new GTA.Math.Vector3(0f, -0.44f, 0f), new GTA.Math.Vector3(0f, 0f, 0f));
+            temproprdr.AttachTo(painting, 0, new GTA.Math.Vector3(0f, -0.44f, 0f), new GTA.Math.Vector3(0f, 0f, 0f));
             pvi.Add(temproprdr.Position);
             temproprdr.Delete();
 
@@ -1157,12 +1157,12 @@ namespace KortzCenterHeist
         }
 
         /// <summary>
-        /// Raises the alarm when gate is 12 and genloot is not 5. The alerted flag makes sure alert
-        /// is called only once, not again on later calls.
+        /// Raises the alarm when gate is 12 and keypadstate is not 5. The alerted flag makes sure
+        /// alert is called only once, not again on later calls.
         /// </summary>
         void trig()
         {
-            if (gate == 12 && genloot != 5)
+            if (gate == 12 && keypadstate != 5)
             {
                 if (!alerted)
                 {
