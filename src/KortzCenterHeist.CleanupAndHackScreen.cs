@@ -122,9 +122,9 @@ namespace KortzCenterHeist
             if (!(missions == 55))
             {
                 cutpeds.Add(null);
-                foreach (Ped ve in cutpeds)
+                foreach (Ped ped in cutpeds)
                 {
-                    if (propexist(ve)) { ve.Delete(); }
+                    if (propexist(ped)) { ped.Delete(); }
                 }
                 cutpeds.Clear();
             }
@@ -282,7 +282,6 @@ namespace KortzCenterHeist
         /// </summary>
         private void spawnattatchedprop(string model, Vector3 pos, Vector3 rot, Prop parent, int a = 0)
         {
-            pos = new Vector3(pos.X, pos.Y, pos.Z);
             spawnproptolistrdr(model, pos, rot, true, true, a, false);
             temproprdr.AttachTo(parent, 0, pos, rot);
             temproprdr.HasCollision = true;
@@ -370,7 +369,6 @@ namespace KortzCenterHeist
         {
             take100int = 0;
             takeint = 0;
-            millinttake = 0;
             millinttake = 0;
             totaltake = 0;
         }

@@ -42,7 +42,7 @@ namespace KortzCenterHeist
                     // same origin and heading, so both animations line up on the prop.
                     playerscene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
                     Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, playerscene, "anim@scripted@kortz@ig9_chain_key@male@", "action_player", 3.0f, -1.0f, 3341, 16, 1148846080, 0);
-                    Function.Call((Hash)4683160558567068594L, Game.Player.Character);
+                    Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
                     D5 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, rootprop.Position.X, rootprop.Position.Y, rootprop.Position.Z, 0f, 0f, rootprop.Rotation.Z, 2);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, rootprop, D5, "action_lockchain", "anim@scripted@kortz@ig9_chain_key@male@", 1.0f, -1.0f, 0, 1148846080);
                     // gate is set to 24 here and again after the cutscene starts, so it holds 24
@@ -112,7 +112,7 @@ namespace KortzCenterHeist
         private void k()
 
         {
-            if ((gate < 5 && Function.Call<int>(unchecked((Hash)(-3084046921057706712L)), 0, 3) == 0))
+            if ((gate < 5 && Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 0, 3) == 0))
             {
                 gate++;
                 if (propexist(tped))

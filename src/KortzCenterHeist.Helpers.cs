@@ -31,10 +31,10 @@ namespace KortzCenterHeist
             float endOnScreenY = outEy.GetResult<float>();
 
             // Middle of the line
-            float centerX = ((float)startOnScreenX + (float)endOnScreenX) / 2.0f;
+            float centerX = (startOnScreenX + endOnScreenX) / 2.0f;
             // Example: ends at (0.2, 0.5) and (0.6, 0.5) give a centre of (0.4, 0.5), a length of
             // 0.4 and a heading of 0 + 90 = 90 degrees.
-            float centerY = ((float)startOnScreenY + (float)endOnScreenY) / 2.0f;
+            float centerY = (startOnScreenY + endOnScreenY) / 2.0f;
 
             // Length between the start and end
             float length = (float)Math.Sqrt(
@@ -245,8 +245,7 @@ namespace KortzCenterHeist
                     break;
             }
 
-            int a = D11;
-            if (a == 5)
+            if (D11 == 5)
             {
                 D11 = 0;
             }
@@ -278,17 +277,13 @@ namespace KortzCenterHeist
         /// </summary>
         private void fade(bool a, int b)
         {
-            bool flag = true;
-            if (flag)
+            if (a)
             {
-                if (a)
-                {
-                    Game.FadeScreenIn(b);
-                }
-                else
-                {
-                    Game.FadeScreenOut(b);
-                }
+                Game.FadeScreenIn(b);
+            }
+            else
+            {
+                Game.FadeScreenOut(b);
             }
         }
         /// <summary>
@@ -354,12 +349,8 @@ namespace KortzCenterHeist
         private void spawnblip(Vector3 pos, string name, int sprite, BlipColor color, bool isshortrange, bool showroute, int list = 0)
         {
             objblip = World.CreateBlip(pos);
-            if (objblip.Exists())
-            {
-
-            }
             objblip.Sprite = (BlipSprite)sprite;
-            objblip.Color = (BlipColor)color;
+            objblip.Color = color;
             objblip.Name = name; // This text will be seen next the blip when you pause
             objblip.ShowRoute = showroute; // If it's true it will show a route on map
             objblip.IsShortRange = isshortrange; //  If it's true the blip will only display when near it
@@ -392,10 +383,7 @@ namespace KortzCenterHeist
                     Script.Wait(50);
                 }
                 this.temproprdr = World.CreateProp(val, pos, rot, false, placeonground);
-                while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, new InputArgument[]
-                {
-                    this.temproprdr
-                }))
+                while (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, this.temproprdr))
                 {
                     Script.Wait(50);
                 }
@@ -498,7 +486,7 @@ namespace KortzCenterHeist
         /// </summary>
         private void TakeDrawSpriteCustom(float spriteX = 0.85f, float spriteY = 0.97f)
         {
-            Vector3 texture = Function.Call<Vector3>((Hash)GTA.Native.Hash.GET_TEXTURE_RESOLUTION, "timerbars", "all_black_bg");
+            Vector3 texture = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, "timerbars", "all_black_bg");
             float width = 0.21f;
             float height = 0.04f;
             float heading = 180f;
@@ -506,13 +494,13 @@ namespace KortzCenterHeist
 
             // On frames where the dictionary is not yet loaded, it is only requested and nothing
             // is drawn, so this has to be called every frame.
-            if (Function.Call<bool>((Hash)GTA.Native.Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "timerbars"))
+            if (Function.Call<bool>(Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "timerbars"))
             {
-                Function.Call((Hash)GTA.Native.Hash.DRAW_SPRITE, "timerbars", "all_black_bg", spriteX, spriteY, width, height, heading, color.R, color.G, color.B, color.A);
+                Function.Call(Hash.DRAW_SPRITE, "timerbars", "all_black_bg", spriteX, spriteY, width, height, heading, color.R, color.G, color.B, color.A);
             }
             else
             {
-                Function.Call((Hash)GTA.Native.Hash.REQUEST_STREAMED_TEXTURE_DICT, "timerbars", false);
+                Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, "timerbars", false);
             }
         }
         /// <summary>
@@ -521,19 +509,19 @@ namespace KortzCenterHeist
         /// </summary>
         private void mpi(float x = 0.18f)
         {
-            Vector3 texture = Function.Call<Vector3>((Hash)GTA.Native.Hash.GET_TEXTURE_RESOLUTION, "commonmenu", "interaction_bgd");
+            Vector3 texture = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, "commonmenu", "interaction_bgd");
             float width = texture.X / Game.ScreenResolution.Width;
             float height = texture.Y / Game.ScreenResolution.Height;
             float heading = 180f;
             Color color = Color.White;
 
-            if (Function.Call<bool>((Hash)GTA.Native.Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "commonmenu"))
+            if (Function.Call<bool>(Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "commonmenu"))
             {
-                Function.Call((Hash)GTA.Native.Hash.DRAW_SPRITE, "commonmenu", "interaction_bgd", x, 0.13f, width, height, heading, color.R, color.G, color.B, color.A);
+                Function.Call(Hash.DRAW_SPRITE, "commonmenu", "interaction_bgd", x, 0.13f, width, height, heading, color.R, color.G, color.B, color.A);
             }
             else
             {
-                Function.Call((Hash)GTA.Native.Hash.REQUEST_STREAMED_TEXTURE_DICT, "commonmenu", false);
+                Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, "commonmenu", false);
             }
         }
         /// <summary>
@@ -541,19 +529,19 @@ namespace KortzCenterHeist
         /// </summary>
         private void mpg()
         {
-            Vector3 texture = Function.Call<Vector3>((Hash)GTA.Native.Hash.GET_TEXTURE_RESOLUTION, "commonmenu", "gradient_bgd");
+            Vector3 texture = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, "commonmenu", "gradient_bgd");
             float width = texture.X / Game.ScreenResolution.Width;
             float height = texture.Y / Game.ScreenResolution.Height;
             float heading = 180f;
             Color color = Color.White;
 
-            if (Function.Call<bool>((Hash)GTA.Native.Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "commonmenu"))
+            if (Function.Call<bool>(Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "commonmenu"))
             {
-                Function.Call((Hash)GTA.Native.Hash.DRAW_SPRITE, "commonmenu", "gradient_bgd", 0.18f, 0.35f, width, height, heading, color.R, color.G, color.B, color.A);
+                Function.Call(Hash.DRAW_SPRITE, "commonmenu", "gradient_bgd", 0.18f, 0.35f, width, height, heading, color.R, color.G, color.B, color.A);
             }
             else
             {
-                Function.Call((Hash)GTA.Native.Hash.REQUEST_STREAMED_TEXTURE_DICT, "commonmenu", false);
+                Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, "commonmenu", false);
             }
         }
         /// <summary>
@@ -639,21 +627,12 @@ namespace KortzCenterHeist
                 vector = target.Position - observer.Position;
             }
             float path = Vector3.Dot(forwardVector.Normalized, vector.Normalized);
-            // 57.2957... converts radians to degrees. If rounding pushes the dot product just
-            // outside [-1, 1], Acos gives NaN and the angle test fails.
-            float num = (float)(Math.Acos((double)path) * 57.29577951308232);
+            // If rounding pushes the dot product just outside [-1, 1], Acos gives NaN and the
+            // angle test fails.
+            float num = (float)(Math.Acos(path) * (180.0 / Math.PI));
             bool result = num < pedViewingAngle / 2f && vector.Length() < pedRangeVision;
             if (result)
             {
-                Vector3 vector2;
-                if (Game.Player.Character.CurrentVehicle != null && Game.Player.Character.CurrentVehicle.Exists())
-                {
-                    vector2 = Game.Player.Character.CurrentVehicle.Position;
-                }
-                else
-                {
-                    vector2 = target.Position;
-                }
                 RaycastResult raycastResult = World.Raycast(observer.Position, target.Position, IntersectOptions.Everything);
                 if (raycastResult.DitHitEntity)
 
@@ -673,24 +652,23 @@ namespace KortzCenterHeist
             return result;
         }
         /// <summary>
-        /// This draws at x 0.85 with the given value as its Y position, despite the parameter name,
-        /// and with no rotation.
+        /// This draws at x 0.85 with the given value as its Y position, and with no rotation.
         /// </summary>
-        private void TakeDrawSprite(float x = 0.97f)
+        private void TakeDrawSprite(float y = 0.97f)
         {
-            Vector3 texture = Function.Call<Vector3>((Hash)GTA.Native.Hash.GET_TEXTURE_RESOLUTION, "timerbars", "all_black_bg");
+            Vector3 texture = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, "timerbars", "all_black_bg");
             float width = 0.21f; //horizontal length
             float height = 0.04f; //vertical length
             float heading = 0f; //rotation
             Color color = Color.White;
 
-            if (Function.Call<bool>((Hash)GTA.Native.Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "timerbars"))
+            if (Function.Call<bool>(Hash.HAS_STREAMED_TEXTURE_DICT_LOADED, "timerbars"))
             {
-                Function.Call((Hash)GTA.Native.Hash.DRAW_SPRITE, "timerbars", "all_black_bg", 0.85f, x, width, height, heading, color.R, color.G, color.B, color.A);
+                Function.Call(Hash.DRAW_SPRITE, "timerbars", "all_black_bg", 0.85f, y, width, height, heading, color.R, color.G, color.B, color.A);
             }
             else
             {
-                Function.Call((Hash)GTA.Native.Hash.REQUEST_STREAMED_TEXTURE_DICT, "timerbars", false);
+                Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, "timerbars", false);
             }
         }
     }

@@ -85,11 +85,7 @@ namespace KortzCenterHeist
         {
             // Pack stat index 8 selects the guard weapon; any value outside 0 to 7 falls back to
             // Pistol.
-            switch (Function.Call<int>(Hash.GET_PACK_INT_STAT, new InputArgument[]
-            {
-                (InputArgument)0,
-                (InputArgument)8
-            }))
+            switch (Function.Call<int>(Hash.GET_PACK_INT_STAT, 0, 8))
             {
                 case 0:
                     return WeaponHash.Pistol;
@@ -117,22 +113,14 @@ namespace KortzCenterHeist
             // The spawn helper leaves the new ped in tped, which every following line configures.
             spawnpedtolist("s_m_m_kortzsecurity_01", a, b, 1);
             // With pack stat index 2 equal to 0 the weapon is given already equipped.
-            tped.Weapons.Give(guardweapon(), 999, Function.Call<int>(Hash.GET_PACK_INT_STAT, new InputArgument[]
-            {
-        (InputArgument)0,
-        (InputArgument)2
-            }) == 0, false);
+            tped.Weapons.Give(guardweapon(), 999, Function.Call<int>(Hash.GET_PACK_INT_STAT, 0, 2) == 0, false);
             tped.AddBlip();
             tped.CurrentBlip.Color = BlipColor.Red;
             tped.CurrentBlip.Name = "Security";
             tped.CurrentBlip.Scale = 0.5f;
             // Guards wander within 20 of their spawn point only while pack stat index 5 is below 2
             // and canwander is set.
-            if ((Function.Call<int>(Hash.GET_PACK_INT_STAT, new InputArgument[]
-            {
-        (InputArgument)0,
-        (InputArgument)5
-            }) < 2) && canwander)
+            if ((Function.Call<int>(Hash.GET_PACK_INT_STAT, 0, 5) < 2) && canwander)
             {
                 tped.Task.WanderAround(tped.Position, 20f);
             }
@@ -146,24 +134,12 @@ namespace KortzCenterHeist
             {
                 pedlist.Add(tped);
             }
-            Function.Call(Hash.SET_PED_HEARING_RANGE, new InputArgument[]
-            {
-        (InputArgument)tped,
-        (InputArgument)1f
-            });
-            Function.Call(Hash.SET_PED_SEEING_RANGE, new InputArgument[]
-            {
-                (InputArgument)tped,
-                (InputArgument)70f
-            });
+            Function.Call(Hash.SET_PED_HEARING_RANGE, tped, 1f);
+            Function.Call(Hash.SET_PED_SEEING_RANGE, tped, 70f);
             // The vision cone on the blip is shown only before the alarm.
             if (!alerted)
             {
-                Function.Call(Hash.SET_BLIP_SHOW_CONE, new InputArgument[]
-                {
-            (InputArgument)tped.CurrentBlip,
-            (InputArgument)true
-                });
+                Function.Call(Hash.SET_BLIP_SHOW_CONE, tped.CurrentBlip, true);
             }
         }
     }

@@ -851,7 +851,7 @@ namespace KortzCenterHeist
             var str = vaultcontstring;
             // gate is borrowed to hold the painting index and is restored before the spawn, so its
             // meaning elsewhere is kept.
-            var str2 = gate;
+            var savedgate = gate;
 
 
             gate = @var;
@@ -907,7 +907,7 @@ namespace KortzCenterHeist
 
             }
 
-            gate = str2;                     
+            gate = savedgate;
             spawnproptolistrdr(vaultcontstring, a, new Vector3(0f, 0f, b), true, false, -1);
             vaultcontstring = str;
             // plist, pind and pstage grow together, one entry per painting, so the same index
