@@ -64,22 +64,22 @@ namespace KortzCenterHeist
                     }
 
                     Game.Player.Character.Task.ClearAll();
-                    if (b == l1)
+                    if (b == padlock1)
                         Game.Player.Character.Position = new Vector3(-2218.569f, 258.0101f, 173.6029f);
-                    if (b == l2)
+                    if (b == padlock2)
                         Game.Player.Character.Position = new Vector3(-2220.875f, 263.2042f, 173.6026f);
-                    if (b == l3)
+                    if (b == padlock3)
                         Game.Player.Character.Position = new Vector3(-2218.667f, 257.8514f, 183.5956f);
-                    if (b == l4)
+                    if (b == padlock4)
                         Game.Player.Character.Position = new Vector3(-2221.051f, 263.0982f, 183.5957f);
-                    if (b == l5)
+                    if (b == padlock5)
                         Game.Player.Character.Position = new Vector3(-2193.812f, 286.3242f, 168.6034f);
-                    if (b == l6)
+                    if (b == padlock6)
                         Game.Player.Character.Position = new Vector3(-2191.671f, 281.2857f, 168.6034f);
 
-                    // l5 and l6 face roughly the opposite way from l1 to l4 (298 against 112
-                    // degrees), so they get their own heading.
-                    if (b == l5 || b == l6)
+                    // padlock5 and padlock6 face roughly the opposite way from padlock1 to padlock4
+                    // (298 against 112 degrees), so they get their own heading.
+                    if (b == padlock5 || b == padlock6)
                         Game.Player.Character.Heading = 298.3265f;
                     else
                         Game.Player.Character.Heading = 112.5452f;

@@ -83,7 +83,7 @@ namespace KortzCenterHeist
         private Prop lootbagprop;
         private int depositindex;
         private List<Prop> misprops = new List<Prop>();
-        private Prop fp1, fp2,fp3,fp4,l1,l2,l3,l4;
+        private Prop fp1, fp2,fp3,fp4,padlock1,padlock2,padlock3,padlock4;
         private string colorcash = "~w~";
         private bool speakthatshit = false;
         private List<GTA.Native.WeaponComponent> lastComponents = new List<GTA.Native.WeaponComponent>();
@@ -263,8 +263,8 @@ namespace KortzCenterHeist
         private Prop finger;
         private Prop dep1;
         private Prop dep2;
-        private Prop l5;
-        private Prop l6;
+        private Prop padlock5;
+        private Prop padlock6;
         private Prop vdoor;
         private bool scopeout = false;
         private bool vunlocked;
@@ -372,12 +372,12 @@ namespace KortzCenterHeist
                     spawnattatchedprop("h4_prop_h4_gold_stack_01a", new Vector3(0f, 0f, 0.95f), new Vector3(0f, 0f, 0f), spawnmisprop("h4_prop_h4_table_isl_01a", new Vector3(2634.0f, 5918.0f, -61.98f), 0f));
                     goldpile = temproprdr;
                     cashpile.AddBlip(); goldpile.AddBlip();
-                    l1 = spawnmisprop("prop_cs_padlock", new Vector3(2626.0f, 5926.0f, -60.98f), 0f, false);
-                    l2 = spawnmisprop("prop_cs_padlock", new Vector3(2629.0f, 5926.0f, -60.98f), 0f, false);
-                    l3 = spawnmisprop("prop_cs_padlock", new Vector3(2632.0f, 5926.0f, -60.98f), 0f, false);
-                    l4 = spawnmisprop("prop_cs_padlock", new Vector3(2635.0f, 5926.0f, -60.98f), 0f, false);
-                    l5 = spawnmisprop("prop_cs_padlock", new Vector3(2624.5f, 5922.0f, -60.98f), 90f, false);
-                    l6 = spawnmisprop("prop_cs_padlock", new Vector3(2639.5f, 5922.0f, -60.98f), 270f, false);
+                    padlock1 = spawnmisprop("prop_cs_padlock", new Vector3(2626.0f, 5926.0f, -60.98f), 0f, false);
+                    padlock2 = spawnmisprop("prop_cs_padlock", new Vector3(2629.0f, 5926.0f, -60.98f), 0f, false);
+                    padlock3 = spawnmisprop("prop_cs_padlock", new Vector3(2632.0f, 5926.0f, -60.98f), 0f, false);
+                    padlock4 = spawnmisprop("prop_cs_padlock", new Vector3(2635.0f, 5926.0f, -60.98f), 0f, false);
+                    padlock5 = spawnmisprop("prop_cs_padlock", new Vector3(2624.5f, 5922.0f, -60.98f), 90f, false);
+                    padlock6 = spawnmisprop("prop_cs_padlock", new Vector3(2639.5f, 5922.0f, -60.98f), 270f, false);
                     spawncutscenepeds();
                     Game.Player.Character.Position = new Vector3(2631.0f, 5881.0f, -60.98f);
                     Game.Player.Character.Heading = 0f;
@@ -622,9 +622,9 @@ namespace KortzCenterHeist
                         break;
                 }
                 // Exit
-                foreach (Prop l in new[] { l1, l2, l3, l4, l5, l6 })
+                foreach (Prop padlock in new[] { padlock1, padlock2, padlock3, padlock4, padlock5, padlock6 })
                 {
-                    if (propexist(l)) exitchain(l);
+                    if (propexist(padlock)) exitchain(padlock);
                 }
                 if (exitcutscene)
                 {
