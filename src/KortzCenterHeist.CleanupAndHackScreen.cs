@@ -382,7 +382,6 @@ namespace KortzCenterHeist
             Game.DisableControlThisFrame(2, GTA.Control.Phone);
             var x = 0.5f;
             var y = 0.5f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 1f;
             var heightMult = 1f;
             var rotation = 0f;
@@ -408,7 +407,6 @@ namespace KortzCenterHeist
         {
             var x = 0.63f;
             var y = 0.6f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.25f;
             var heightMult = 0.5f;
             var rotation = 0f;
@@ -432,7 +430,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.358f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -451,7 +448,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.428f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -470,7 +466,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.498f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -489,7 +484,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.568f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -508,7 +502,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.638f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -527,7 +520,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.708f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -546,7 +538,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.778f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;
@@ -565,7 +556,6 @@ namespace KortzCenterHeist
         {
             var x = 0.326f;
             var y = 0.848f;
-            var bgPos = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, textureDict, textureName);
             var widthMult = 0.24f;
             var heightMult = 0.07f;
             var rotation = 0f;

@@ -481,12 +481,11 @@ namespace KortzCenterHeist
             Function.Call((Hash)0x2ED7843F8F801023, false, true);
         }
         /// <summary>
-        /// The width and height are fixed screen fractions (0.21 x 0.04); the texture resolution
-        /// that is read is not used.
+        /// The width and height are fixed screen fractions (0.21 x 0.04), whatever the texture's
+        /// resolution.
         /// </summary>
         private void TakeDrawSpriteCustom(float spriteX = 0.85f, float spriteY = 0.97f)
         {
-            Vector3 texture = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, "timerbars", "all_black_bg");
             float width = 0.21f;
             float height = 0.04f;
             float heading = 180f;
@@ -626,11 +625,11 @@ namespace KortzCenterHeist
             {
                 vector = target.Position - observer.Position;
             }
-            float path = Vector3.Dot(forwardVector.Normalized, vector.Normalized);
+            float dot = Vector3.Dot(forwardVector.Normalized, vector.Normalized);
             // If rounding pushes the dot product just outside [-1, 1], Acos gives NaN and the
             // angle test fails.
-            float num = (float)(Math.Acos(path) * (180.0 / Math.PI));
-            bool result = num < pedViewingAngle / 2f && vector.Length() < pedRangeVision;
+            float angle = (float)(Math.Acos(dot) * (180.0 / Math.PI));
+            bool result = angle < pedViewingAngle / 2f && vector.Length() < pedRangeVision;
             if (result)
             {
                 RaycastResult raycastResult = World.Raycast(observer.Position, target.Position, IntersectOptions.Everything);
@@ -656,7 +655,6 @@ namespace KortzCenterHeist
         /// </summary>
         private void TakeDrawSprite(float y = 0.97f)
         {
-            Vector3 texture = Function.Call<Vector3>(Hash.GET_TEXTURE_RESOLUTION, "timerbars", "all_black_bg");
             float width = 0.21f; //horizontal length
             float height = 0.04f; //vertical length
             float heading = 0f; //rotation
