@@ -119,7 +119,6 @@ namespace GTA.Native
                 case Hash.GET_PACK_INT_STAT: return 0;
                 case Hash.REQUEST_STREAMED_TEXTURE_DICT: ScriptHost.TextureDicts.Add((string)v[0]); return null;
                 case Hash.HAS_STREAMED_TEXTURE_DICT_LOADED: return ScriptHost.TextureDicts.Contains((string)v[0]);
-                case Hash.GET_TEXTURE_RESOLUTION: return new Vector3(256f, 256f, 0f);
                 case Hash.REQUEST_SCRIPT_AUDIO_BANK: return true;
                 case Hash.CREATE_SYNCHRONIZED_SCENE:
                     ScriptHost.Scenes.Add(Game.GameTime);
